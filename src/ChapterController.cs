@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class ChapterController : MonoBehaviour
+{
+    public void SetChapterFromCsv(){
+        // The chapter list comes from Resources/Csv/chapter and has one entry per line.
+        TextAsset textAsset = Resources.Load("Csv/chapter") as TextAsset;
+        List<ChapterDto> parseButtonCondition = this.parseButtonCondition(textAsset);
+
+        foreach (ChapterDto chapterDto in parseButtonCondition)
+        {
+            GameObject button = (GameObject)Instantiate(Resources.Load("Prefab/Chapter"));
+
+            ChapterButton button_2 = button.GetComponent<ChapterButton>();
+            button_2.ChapterDto = chapterDto;
+            button_2.SetButton();
+
+            button_2.transform.SetParent(this.transform, false);
+        }
+    }
+
+    // csvを解析
+    private List<ChapterDto> parseButtonCondition(TextAsset textAsset)
+    {
+        // csv解析
+        string[] lines = textAsset.text.Split('\n');
+
+        List<ChapterDto> chapterDtoList = new List<ChapterDto>();
+
+        // As with the button CSV, a blank trailing line makes the parse throw.
+        for (int i = 0; i < lines.Length; i++)
+        {
+            string sTemp = lines[i];
+            string[] reg = sTemp.Split(',');
+
+            ChapterDto chapterDto = new ChapterDto();
+
+            chapterDto.ChapterNum = int.Parse(reg[0]);
+            chapterDto.ChapterTitle = reg[1];
+            chapterDto.x = int.Parse(reg[2]);
+            chapterDto.y = int.Parse(reg[3]);
+            chapterDto.height = int.Parse(reg[4]);
+            chapterDto.width = int.Parse(reg[5]);
+            chapterDto.mapProhibitType = int.Parse(reg[6]);
+
+            chapterDtoList.Add(chapterDto);
+        }
+        return chapterDtoList;
+    }
+}
