@@ -1389,7 +1389,7 @@ public class TutorialManager : MonoBehaviour
         {
             if (go.IsCorrectType<ShakeObjectController>())
             {
-                go.SetShakeSettings(durationTime);
+                go.SetShakeSettings(durationTime, 7.5f);
             }
         }
     }
