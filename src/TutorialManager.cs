@@ -47,6 +47,8 @@ public class TutorialManager : MonoBehaviour
     [SerializeField] ScrewController screwController;
     // トイレコントローラー
     [SerializeField] ToiletController toiletController;
+    // 花瓶コントローラー
+    [SerializeField] ToiletVaseController toiletVaseController;
     // 金庫場面のコントローラー
     [SerializeField] SafeController safeController;
     // 普通のスマホ場面のコントローラー
@@ -204,6 +206,11 @@ public class TutorialManager : MonoBehaviour
         ui.DuringToiletBowl.Subscribe(duringToiletBowl =>
         {
             toiletController.gameObject.SetActive(duringToiletBowl);
+        }).AddTo(this);
+
+        ui.DuringToiletVase.Subscribe(duringToiletVase =>
+        {
+            toiletVaseController.gameObject.SetActive(duringToiletVase);
         }).AddTo(this);
 
         ui.DuringCharaCode.Subscribe(duringCharaCode =>
@@ -562,6 +569,13 @@ public class TutorialManager : MonoBehaviour
     {
         ui.DuringToiletBowl.Value = true;
         toiletController.Init(prefsName, itemNumber, afterPrefsNum);
+        StartCoroutine(CommonExpand());
+    }
+
+    public void ShowToiletVase(string prefsName, int itemNumber, int itemIndex, string nextCommentPrefsName)
+    {
+        ui.DuringToiletVase.Value = true;
+        toiletVaseController.Init(prefsName, itemNumber, itemIndex, nextCommentPrefsName);
         StartCoroutine(CommonExpand());
     }
 

@@ -140,6 +140,9 @@ public class UtageRecieveMessage : MonoBehaviour
                 var toiletBowlNumberLabel = int.Parse(command.Arg4);
                 TutorialManager.Instance.ShowToiletBowl(gameObjectName, toiletBowlConditionNum, toiletBowlNumberLabel);
                 break;
+            case "ToiletVase":
+                TutorialManager.Instance.ShowToiletVase(command.Arg2, int.Parse(command.Arg3), int.Parse(command.Arg4), command.Arg5);
+                break;
             case "ToiletFlash":
                 var prefsToiletFlashLabel = command.Arg2;
                 var prefsToiletFlashConditionNum = int.Parse(command.Arg3);
