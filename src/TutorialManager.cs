@@ -472,6 +472,8 @@ public class TutorialManager : MonoBehaviour
                 {
                     yield return 0;
                 }
+                // チャプター選択で始めた章を上書きしない
+                if (ui.DoingChapter.Value) yield break;
                 // Chapter 1 is saved before it starts, so a restart does not replay the tutorial.
                 PlayerPrefs.SetInt("chapter_number", 1);
                 Instance.InitializeChapter(1, "ニャー太を探せ", 0);

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Stubs;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,6 +22,9 @@ sealed class Session : IDisposable
         Game.Start(firstScene);
     }
 
+    /// <summary>All printed since the start.</summary>
+    public string Output => output.ToString();
+
     /// <summary>Runs the commands and returns what they printed.</summary>
     public string Do(params string[] commands)
     {
@@ -26,6 +32,18 @@ sealed class Session : IDisposable
         foreach (var command in commands) Game.Execute(command);
         return output.ToString().Substring(start);
     }
+
+    /// <summary>Quits and starts the program again, keeping what PlayerPrefs saved.</summary>
+    public void Restart()
+    {
+        var saved = new Dictionary<string, object>(PlayerPrefs.values);
+        Game.Setup(null);
+        foreach (var kv in saved) PlayerPrefs.values[kv.Key] = kv.Value;
+        Game.Start();
+    }
+
+    /// <summary>The first active object of that name.</summary>
+    public static GameObject Find(string name) => Engine.AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
     public void Dispose()
     {
