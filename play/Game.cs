@@ -181,7 +181,7 @@ public static class Game
         foreach (var raw in go.components.OfType<RawImage>().Where(r => r.enabled && r.texture != null)) yield return $"[{raw.texture.name}]";
         foreach (var slider in go.components.OfType<Slider>()) yield return $"<slider {slider.value:0.##}/{slider.maxValue:0.##}>";
         foreach (var toggle in go.components.OfType<Toggle>()) yield return toggle.isOn ? "<on>" : "<off>";
-        if (go.GetComponent<Button>() != null) yield return "<tap>";
+        if (go.GetComponent<Button>() != null && shown(go)) yield return "<tap>";
         if (go.components.OfType<NendAdBanner>().Any(b => b.enabled)) yield return "[banner ad]";
         var r = go.transform.localRotation;
         var angle = Math.Round(2 * Math.Atan2(r.z, r.w) * 180 / Math.PI);

@@ -316,9 +316,10 @@ static class Scenes
         return button.gameObject;
     }
 
+    // An "_after" icon starts hidden until its swap shows it.
     static GameObject touchButton(string path)
     {
-        var image = Image(Path.GetFileName(path), null);
+        var image = Image(Path.GetFileName(path), null, enabled: !path.EndsWith("_after"));
         var button = image.gameObject.AddComponent<TouchButton>().Set("image", image);
         image.gameObject.AddComponent<Button>().onClick.AddListener(button.OnClick);
         return image.gameObject;

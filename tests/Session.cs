@@ -42,6 +42,21 @@ sealed class Session : IDisposable
         Game.Start();
     }
 
+    /// <summary>A game saved in that chapter after its intro, started from the title.</summary>
+    public static Session InChapter(int chapter)
+    {
+        var session = new Session(saved: () =>
+        {
+            PlayerPrefs.SetInt("chapter_number", chapter);
+            PlayerPrefs.SetInt(chapter + "_beforeInitialize", 1);
+        });
+        session.Do("tap StartButton");
+        return session;
+    }
+
+    /// <summary>Taps without letting the game run on.</summary>
+    public static void Click(string name) => Find(name).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
     /// <summary>The first active object of that name.</summary>
     public static GameObject Find(string name) => Engine.AllObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
