@@ -15,7 +15,7 @@ using UnityEngine.UI;
 public static class Game
 {
     /// <summary>Game time run after each command.</summary>
-    public const float Settle = 1f;
+    public const float Settle = 1.5f;
 
     /// <summary>Resets the engine and registers the scenes; prefsFile null keeps PlayerPrefs in memory.</summary>
     public static void Setup(string prefsFile)

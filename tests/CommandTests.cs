@@ -51,3 +51,17 @@ public class CommandTests
         Assert.Equal((true, false), (waits[0].IsWait, waits[1].IsWait));
     }
 }
+
+public class ToiletFlashTests
+{
+    [Fact]
+    public void ToiletFlashMovesOnlyFromItsConditionValue()
+    {
+        using var session = Session.InChapter(4);
+        Assert.Contains("[text] 水が流れた。", session.Do("tap tank", "tap MessageWindow"));
+        Assert.Equal((1, 0), (PlayerPrefs.GetInt("flush"), PlayerPrefs.GetInt("tank_lid")));
+        PlayerPrefs.SetInt("tank_lid", 5);
+        session.Do("tap tank", "tap MessageWindow");
+        Assert.Equal((1, 5), (PlayerPrefs.GetInt("flush"), PlayerPrefs.GetInt("tank_lid")));
+    }
+}
