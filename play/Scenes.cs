@@ -250,8 +250,8 @@ static class Scenes
     {
         var touch = Add<ItemTouchController>("ItemTouch", canvas, false);
         return touch.Set("targetImage", ImageButton("Prop", touch.gameObject, touch.OnClick))
-            .Set("makimonoImage", Button("Scroll", touch.gameObject, touch.OnClickItem, false))
-            .Set("hatenaImage", Button("Question", touch.gameObject, touch.OnClickItem, false));
+            .Set("makimonoImage", Button("PropScroll", touch.gameObject, touch.OnClickItem, false))
+            .Set("hatenaImage", Button("PropQuestion", touch.gameObject, touch.OnClickItem, false));
     }
 
     static PicTouchController picTouch(GameObject canvas)
