@@ -75,7 +75,7 @@ public class PuzzleTests
 
         PlayerPrefs.SetInt("final_code", 0);
         session.Do("tap MessageWindow", "tap code_box", "tap MessageWindow");
-        Assert.Contains("[text] 時間切れだ……。", session.Do("wait 20"));
+        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("wait 20"));
         Assert.Null(Session.Find("CharaInput"));
     }
 

@@ -123,7 +123,7 @@ public class PuzzleTwoTests
 
         PlayerPrefs.SetInt("quiz_pic", 0);
         session.Do("tap MessageWindow", "tap quiz", "tap MessageWindow");
-        Assert.Contains("[text] 時間切れだ……。", session.Do("wait 30"));
+        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("wait 30"));
         Assert.Null(Session.Find("PicTouch"));
     }
 
