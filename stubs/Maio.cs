@@ -1,5 +1,6 @@
 // Stand-in for the maio rewarded-video SDK: a blank placeholder video that plays to its end at once.
 using System;
+using System.Reactive.Concurrency;
 
 public static class Maio
 {
@@ -39,10 +40,11 @@ public static class Maio
 
     public static bool CanShow() => started;
 
+    // The video starts at once and ends, unskipped, a second of game time later.
     public static void Show()
     {
         Console.WriteLine("[ad] rewarded video");
         OnStartAd?.Invoke("");
-        OnFinishedAd?.Invoke("", 30, false, "");
+        Stubs.Engine.scheduler.Schedule(TimeSpan.FromSeconds(1), () => OnFinishedAd?.Invoke("", 1, false, ""));
     }
 }
