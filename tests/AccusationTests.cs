@@ -10,13 +10,8 @@ public class AccusationTests
 
     static Session round(int roundDoubt)
     {
-        var session = new Session(saved: () =>
-        {
-            PlayerPrefs.SetInt("chapter_number", 5);
-            PlayerPrefs.SetInt("5_beforeInitialize", 1);
-            PlayerPrefs.SetInt("roundDoubt", roundDoubt);
-        });
-        session.Do("tap StartButton");
+        var session = Session.InChapter(5);
+        PlayerPrefs.SetInt("roundDoubt", roundDoubt);
         return session;
     }
 
@@ -116,14 +111,9 @@ public class DoubtRoundThreeTests
     [Fact]
     public void DoubtSelectionJumpsToTheAnswerAndHiroshiWithoutBadEndingRestarts()
     {
-        using var session = new Session(saved: () =>
-        {
-            PlayerPrefs.SetInt("chapter_number", 5);
-            PlayerPrefs.SetInt("5_beforeInitialize", 1);
-            PlayerPrefs.SetInt("roundDoubt", 3);
-            PlayerPrefs.SetInt("5_Knife", 1);
-        });
-        session.Do("tap StartButton", "tap SearchFinishButton", "tap Hiroshi", "tap YesButton", "tap MessageWindow");
+        using var session = Session.InChapter(5, "Knife");
+        PlayerPrefs.SetInt("roundDoubt", 3);
+        session.Do("tap SearchFinishButton", "tap Hiroshi", "tap YesButton", "tap MessageWindow");
         Assert.Equal("凶器", Session.Find("Statement3").GetComponent<TMPro.TMP_Text>().text);
         Assert.Null(Session.Find("BackButton"));
         Assert.Contains("[text] 千葉「凶器だと？」", session.Do("tap Choice3"));

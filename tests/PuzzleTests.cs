@@ -11,20 +11,6 @@ public class PuzzleTests
 
     static bool shown(string name) => Session.Find(name)?.GetComponent<Image>().enabled == true;
 
-    static string[] taps(string button, int times) => Enumerable.Repeat("tap " + button, times).ToArray();
-
-    static Session withItems(int chapter, params string[] items)
-    {
-        var session = new Session(saved: () =>
-        {
-            PlayerPrefs.SetInt("chapter_number", chapter);
-            PlayerPrefs.SetInt(chapter + "_beforeInitialize", 1);
-            foreach (var item in items) PlayerPrefs.SetInt(chapter + "_" + item, 1);
-        });
-        session.Do("tap StartButton");
-        return session;
-    }
-
     [Fact]
     public void PassCodeDialsWrapWhilePausedAndTheCodeOpensTheLock()
     {
@@ -34,7 +20,7 @@ public class PuzzleTests
         session.Do("tap MessageWindow", "tap Down1");
         Assert.Equal("9", text("Digit1"));
         session.Do("tap Up1", "tap Up1");
-        session.Do(taps("Up2", 4).Concat(taps("Up3", 5)).ToArray());
+        session.Do(Session.Taps("Up2", 4).Concat(Session.Taps("Up3", 5)).ToArray());
         Assert.True(shown("LockAfter") && shown("PassPaper"));
         Assert.Null(Session.Find("Dial1"));
         Assert.Equal("2", PlayerPrefs.GetString("hint1"));
@@ -51,7 +37,7 @@ public class PuzzleTests
         session.Do("tap small_door", "tap MessageWindow", "tap letterbox", "tap MessageWindow", "tap LetterDown1");
         Assert.Equal("Z", text("Letter1"));
         session.Do("tap LetterUp1");
-        session.Do(taps("LetterUp1", 3).Concat(taps("LetterUp2", 4)).Concat(taps("LetterUp4", 3)).ToArray());
+        session.Do(Session.Taps("LetterUp1", 3).Concat(Session.Taps("LetterUp2", 4)).Concat(Session.Taps("LetterUp4", 3)).ToArray());
         Assert.True(Session.Find("CorrectText").GetComponent<TMP_Text>().enabled);
         Assert.Equal((1, 1, "7"), (PlayerPrefs.GetInt("letter_code"), PlayerPrefs.GetInt("letter_move"), PlayerPrefs.GetString("hint1")));
 
@@ -68,7 +54,7 @@ public class PuzzleTests
         Assert.InRange(int.Parse(text("CountDown")), 15, 19);
         session.Do("tap LetterUp1");
         Assert.Equal(("B", "A"), (text("FinalLetter1"), text("Letter1")));
-        var output = session.Do(taps("LetterUp2", 4).Concat(taps("LetterUp4", 3)).ToArray());
+        var output = session.Do(Session.Taps("LetterUp2", 4).Concat(Session.Taps("LetterUp4", 3)).ToArray());
         Assert.Contains("[se] correct_answer", output);
         Assert.Contains("[text] 暗号が解けた！", output);
         Assert.Null(Session.Find("CharaInput"));
@@ -82,7 +68,7 @@ public class PuzzleTests
     [Fact]
     public void ScrewsTurnOnlyInTheGoalOrderWithTheDriver()
     {
-        using var session = withItems(4, "Driver");
+        using var session = Session.InChapter(4, "Driver");
         session.Do("tap small_toilet_jikokeihatu_screw_before", "tap MessageWindow", "tap ScrewLeftTop");
         Assert.Equal(Quaternion.identity, Session.Find("ScrewLeftTop").transform.rotation);
         session.Do("tap Driver", "tap ScrewLeftTop", "tap ScrewLeftBottom", "tap ScrewRightTop", "tap ScrewRightBottom", "tap ScrewRightTop");
@@ -104,7 +90,7 @@ public class PuzzleTests
     [Fact]
     public void ToiletBowlTakesTheDetergentThenShowsItsAfterImage()
     {
-        using var session = withItems(4, "Detergent");
+        using var session = Session.InChapter(4, "Detergent");
         session.Do("tap bowl", "tap MessageWindow", "tap Bowl");
         Assert.False(shown("DetergentBefore"));
         session.Do("tap Detergent", "tap Bowl");
@@ -119,7 +105,7 @@ public class PuzzleTests
     [Fact]
     public void ToiletVaseGivesItsPaperAfterTheBrush()
     {
-        using var session = withItems(4, "Brush");
+        using var session = Session.InChapter(4, "Brush");
         session.Do("tap vase", "tap MessageWindow", "tap VasePaper", "tap Vase");
         Assert.False(shown("VasePaper"));
         session.Do("tap Brush", "tap Vase");
@@ -138,7 +124,7 @@ public class PuzzleTests
         session.Do("tap small_launge_safe_before", "tap MessageWindow", "tap SafeNumberButton", "tap SafeNext");
         Assert.Equal(("右", "0"), (text("SafeDirection"), text("SafeNumber")));
         session.Do("tap BackButton", "tap MessageWindow", "tap small_launge_safe_before", "tap MessageWindow");
-        var output = session.Do(taps("SafeNumberButton", 3).Append("tap SafeNext").Append("tap SafeLeftRight").Concat(taps("SafeNumberButton", 5)).Append("tap SafeNext").ToArray());
+        var output = session.Do(Session.Taps("SafeNumberButton", 3).Append("tap SafeNext").Append("tap SafeLeftRight").Concat(Session.Taps("SafeNumberButton", 5)).Append("tap SafeNext").ToArray());
         Assert.Contains("[text] 金庫が開いた！中に紙が入っている。", output);
         Assert.Null(Session.Find("SafeDial"));
         Assert.Equal(("7", 1), (PlayerPrefs.GetString("hint3"), PlayerPrefs.GetInt("safe_state")));

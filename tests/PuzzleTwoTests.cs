@@ -8,7 +8,6 @@ using Xunit;
 
 public class PuzzleTwoTests
 {
-    static string[] taps(string button, int times) => Enumerable.Repeat("tap " + button, times).ToArray();
 
     static string[] keys(string code) => code.Select(c => "tap Key" + c).ToArray();
 
@@ -19,18 +18,6 @@ public class PuzzleTwoTests
         var r = any(name).transform.localRotation;
         var degrees = System.Math.Round(2 * System.Math.Atan2(r.z, r.w) * 180 / System.Math.PI);
         return (float)((degrees % 360 + 540) % 360 - 180);
-    }
-
-    static Session saved(int chapter, params string[] items)
-    {
-        var session = new Session(saved: () =>
-        {
-            PlayerPrefs.SetInt("chapter_number", chapter);
-            PlayerPrefs.SetInt(chapter + "_beforeInitialize", 1);
-            foreach (var item in items) PlayerPrefs.SetInt(chapter + "_" + item, 1);
-        });
-        session.Do("tap StartButton");
-        return session;
     }
 
     [Fact]
@@ -66,7 +53,7 @@ public class PuzzleTwoTests
     [Fact]
     public void ItemOnPropOpensItWithTheItemAndGivesTheSecondItem()
     {
-        using var session = saved(3, "Soap");
+        using var session = Session.InChapter(3, "Soap");
         session.Do("tap laundry", "tap MessageWindow", "tap Prop");
         Assert.Equal("Texture/expand/laundry_before", Session.Find("Prop").GetComponent<Image>().overrideSprite.name);
         session.Do("tap Soap", "tap Prop");
@@ -86,9 +73,9 @@ public class PuzzleTwoTests
     {
         using var session = Session.InChapter(3);
         session.Do("tap frame", "tap MessageWindow");
-        session.Do(taps("Pic1", 8));
+        session.Do(Session.Taps("Pic1", 8));
         Assert.Equal(0, angle("Pic1"));
-        var output = session.Do(taps("Pic1", 1).Concat(taps("Pic2", 4)).Concat(taps("Pic3", 6)).Concat(taps("Pic4", 5)).ToArray());
+        var output = session.Do(Session.Taps("Pic1", 1).Concat(Session.Taps("Pic2", 4)).Concat(Session.Taps("Pic3", 6)).Concat(Session.Taps("Pic4", 5)).ToArray());
         Assert.Contains("[se] correct_answer", output);
         Assert.True(Session.Find("PicCorrect").GetComponent<TMP_Text>().enabled);
         Assert.Equal(("4", 1), (PlayerPrefs.GetString("hint3"), PlayerPrefs.GetInt("pic_state")));
@@ -104,9 +91,9 @@ public class PuzzleTwoTests
         using var session = Session.InChapter(4);
         session.Do("tap mirror", "tap MessageWindow");
         Assert.Equal("Texture/small/mirror_1", Session.Find("Pic1").GetComponent<Image>().overrideSprite.name);
-        session.Do(taps("Pic1", 3));
+        session.Do(Session.Taps("Pic1", 3));
         Assert.Equal(90, angle("Pic1"));
-        session.Do(taps("Pic1", 2).Concat(taps("Pic2", 2)).Concat(taps("Pic3", 3)).ToArray());
+        session.Do(Session.Taps("Pic1", 2).Concat(Session.Taps("Pic2", 2)).Concat(Session.Taps("Pic3", 3)).ToArray());
         Assert.True(Session.Find("PicCorrect").GetComponent<TMP_Text>().enabled);
     }
 
@@ -115,11 +102,11 @@ public class PuzzleTwoTests
     {
         using var session = Session.InChapter(5);
         session.Do("tap quiz", "tap MessageWindow");
-        session.Do(taps("Pic1", 4));
+        session.Do(Session.Taps("Pic1", 4));
         Assert.Equal("Texture/pic1_0", Session.Find("Pic1").GetComponent<Image>().overrideSprite.name);
-        session.Do(taps("Pic1", 2).Concat(taps("Pic2", 1)).ToArray());
+        session.Do(Session.Taps("Pic1", 2).Concat(Session.Taps("Pic2", 1)).ToArray());
         Assert.Equal("Texture/pic1_2", Session.Find("Pic1").GetComponent<Image>().overrideSprite.name);
-        Assert.Contains("[text] 写真の向きがそろった！", session.Do(taps("Pic3", 3)));
+        Assert.Contains("[text] 写真の向きがそろった！", session.Do(Session.Taps("Pic3", 3)));
 
         PlayerPrefs.SetInt("quiz_pic", 0);
         session.Do("tap MessageWindow", "tap quiz", "tap MessageWindow");
@@ -145,7 +132,7 @@ public class PuzzleTwoTests
     [Fact]
     public void TvScreenShowsTheBannerOrTheChapterFiveAnswers()
     {
-        using var session = saved(1, "Driver");
+        using var session = Session.InChapter(1, "Driver");
         session.Do("tap キッチン", "tap MessageWindow", "tap tv", "tap MessageWindow", "tap TvScreen");
         var banner = Session.Find("BigBanner").GetComponent<NendAdBanner>();
         Assert.False(banner.enabled);

@@ -42,17 +42,21 @@ sealed class Session : IDisposable
         Game.Start();
     }
 
-    /// <summary>A game saved in that chapter after its intro, started from the title.</summary>
-    public static Session InChapter(int chapter)
+    /// <summary>A game saved in that chapter after its intro, holding the items, started from the title.</summary>
+    public static Session InChapter(int chapter, params string[] items)
     {
         var session = new Session(saved: () =>
         {
             PlayerPrefs.SetInt("chapter_number", chapter);
             PlayerPrefs.SetInt(chapter + "_beforeInitialize", 1);
+            foreach (var item in items) PlayerPrefs.SetInt(chapter + "_" + item, 1);
         });
         session.Do("tap StartButton");
         return session;
     }
+
+    /// <summary>The same tap, that many times.</summary>
+    public static string[] Taps(string name, int times) => Enumerable.Repeat("tap " + name, times).ToArray();
 
     /// <summary>Taps without letting the game run on.</summary>
     public static void Click(string name) => Find(name).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
