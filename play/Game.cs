@@ -43,18 +43,18 @@ public static class Game
             case "look":
                 look();
                 return true;
-            case "wait" when words.Length == 2:
-                Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            case "wait" when words.Length == 2 && number(words[1], out var seconds):
+                Engine.Run(seconds);
                 return true;
             case "tap" when words.Length >= 2:
                 tap(words);
                 break;
-            case "slide" when words.Length == 3:
+            case "slide" when words.Length == 3 && number(words[2], out var value):
                 var slider = find(words[1])?.GetComponent<Slider>();
-                if (slider != null) slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                if (slider != null) slider.value = value;
                 break;
-            case "drag" when words.Length == 3:
-                drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+            case "drag" when words.Length == 3 && number(words[2], out var dx):
+                drag(words[1], dx);
                 break;
             case "key" when words.Length == 2 && Enum.TryParse<KeyCode>(words[1], out var key):
                 Engine.PressKey(key);
@@ -66,6 +66,8 @@ public static class Game
         Engine.Run(Settle);
         return true;
     }
+
+    static bool number(string text, out float value) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
     // Shown: active, and drawn when it has anything to draw.
     static bool shown(GameObject go)
@@ -121,7 +123,7 @@ public static class Game
             {
                 var m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
                 if (m == null) continue;
-                m.Invoke(c, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+                Engine.Guard(() => m.Invoke(c, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray()));
                 return;
             }
         }

@@ -43,27 +43,29 @@ namespace DG.Tweening
 
         internal static void Update(float deltaTime)
         {
-            foreach (var t in tweens.ToArray())
+            foreach (var t in tweens.ToArray()) Stubs.Engine.Guard(() => update(t, deltaTime));
+        }
+
+        static void update(Tween t, float deltaTime)
+        {
+            if (t.target == null)
             {
-                if (t.target == null)
-                {
-                    tweens.Remove(t);
-                    continue;
-                }
-                if (!t.begun)
-                {
-                    t.begun = true;
-                    t.begin();
-                    t.onStart?.Invoke();
-                }
-                t.elapsed += deltaTime;
-                float p = t.duration <= 0 ? 1 : Math.Min(1f, t.elapsed / t.duration);
-                t.apply(p);
-                t.onUpdate?.Invoke();
-                if (p < 1) continue;
                 tweens.Remove(t);
-                t.onComplete?.Invoke();
+                return;
             }
+            if (!t.begun)
+            {
+                t.begun = true;
+                t.begin();
+                t.onStart?.Invoke();
+            }
+            t.elapsed += deltaTime;
+            float p = t.duration <= 0 ? 1 : Math.Min(1f, t.elapsed / t.duration);
+            t.apply(p);
+            t.onUpdate?.Invoke();
+            if (p < 1) return;
+            tweens.Remove(t);
+            t.onComplete?.Invoke();
         }
 
         internal static float Lerp(float a, float b, float p) => a + (b - a) * p;

@@ -168,7 +168,7 @@ namespace Stubs
                 if (due) advance(co);
             }
             DG.Tweening.TweenManager.Update(FrameTime);
-            scheduler.AdvanceTo(DateTimeOffset.UnixEpoch.AddSeconds(time));
+            Guard(() => scheduler.AdvanceTo(DateTimeOffset.UnixEpoch.AddSeconds(time)));
             flushDestroyQueue();
             keysDown.Clear();
         }
@@ -192,6 +192,19 @@ namespace Stubs
 
         internal static IEnumerable<GameObject> RootObjects(SceneData scene) =>
             objects.Where(o => o.live && o.transform.parent == null && o.sceneData == scene).ToList();
+
+        /// <summary>Runs a script callback; what it throws is logged, as the engine does, and play goes on.</summary>
+        public static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Report((e is TargetInvocationException t ? t.InnerException : e).ToString());
+            }
+        }
 
         internal static void Report(string message)
         {

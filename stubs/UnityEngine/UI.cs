@@ -13,7 +13,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke() { foreach (var l in listeners.ToArray()) Stubs.Engine.Guard(() => l()); }
     }
 
     public class UnityEvent<T0>
@@ -21,7 +21,7 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
+        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) Stubs.Engine.Guard(() => l(arg0)); }
     }
 }
 
