@@ -55,8 +55,6 @@ namespace Stubs
         /// <summary>Errors logged and exceptions thrown by scripts since the last Reset.</summary>
         public static readonly List<string> Errors = new List<string>();
 
-        public static int FrameCount => frame;
-
         /// <summary>
         /// Unloads everything and starts over: time 0, no scenes, no builders, PlayerPrefs read from
         /// prefsFile (empty when it is null).
