@@ -30,6 +30,7 @@ public class DoubtItemSelectController : MonoBehaviour
         {
             // If several items are selected, each one jumps the scenario, and the last jump wins.
             if(item.Item.IsSelected.Value){
+                TutorialManager.Instance.GetUI.DuringPeepPhone.Value = false;
                 TutorialManager.Instance.SetParameterItemSelect("item_select", item.ItemName);
                 if(items.IndexOf(item) == correctItemIndex){
                     TutorialManager.Instance.JumpScenario($"{scenarioPrefix}_{1}");

@@ -788,6 +788,7 @@ public class TutorialManager : MonoBehaviour
         this.chapterName.text = chapterName;
         ui.DoingChapter.Value = true;
         this.chapterNumber = chapterNumber;
+        currentFloor = 1;
         ui.HasProhibit.Value = mapProhibitType == 1;
         StartCoroutine(beforeInitialize());
     }
@@ -1305,9 +1306,8 @@ public class TutorialManager : MonoBehaviour
     IEnumerator callScnerioLate(bool isExpand = false)
     {
         yield return null;
-        // This list checks DuringToiletVase, while lateCallRoomScenario checks DuringToiletBowl.
         while (!engine.IsPausingScenario || ui.DuringCharaCode.Value || ui.DuringPassCode.Value || ui.DuringScrew.Value ||
-            ui.DuringToiletVase.Value || ui.DuringSafe.Value || ui.DuringPeepPhone.Value || ui.DuringItemTouch.Value ||
+            ui.DuringToiletBowl.Value || ui.DuringToiletVase.Value || ui.DuringSafe.Value || ui.DuringPeepPhone.Value || ui.DuringItemTouch.Value ||
             ui.DuringPicTouch.Value || ui.DuringSelection.Value || ui.DuringAdTvScreen.Value)
         {
             yield return 0;
@@ -1453,7 +1453,7 @@ public class TutorialManager : MonoBehaviour
     IEnumerator lateCallRoomScenario()
     {
         while (!engine.IsPausingScenario || ui.DuringCharaCode.Value || ui.DuringPassCode.Value || ui.DuringScrew.Value ||
-            ui.DuringToiletBowl.Value || ui.DuringSafe.Value || ui.DuringPeepPhone.Value || ui.DuringItemTouch.Value ||
+            ui.DuringToiletBowl.Value || ui.DuringToiletVase.Value || ui.DuringSafe.Value || ui.DuringPeepPhone.Value || ui.DuringItemTouch.Value ||
             ui.DuringPicTouch.Value || ui.DuringSelection.Value || ui.DuringAdTvScreen.Value)
         {
             yield return 0;

@@ -77,10 +77,13 @@ public class AccusationTests
         Assert.Contains("[text] 片方だけの手袋だ。", output);
         Assert.Null(Session.Find("Phone"));
         Assert.True(Session.Find("GloveFrame") != null && Session.Find("CardFrame") == null);
-        output = session.Do("tap ItemUseButton");
-        Assert.Contains("[text] 手袋では証拠にならない。", output);
+        output = session.Do("tap Card", "tap MessageWindow", "tap ItemUseButton");
+        Assert.Contains("[text] カードでは証拠にならない。", output);
+        Assert.Null(Session.Find("Phone"));
         Assert.Null(Session.Find("DoubtItemSelect"));
         Assert.Null(Session.Find("ItemBar"));
+        session.Do("tap MessageWindow", "tap RetryButton");
+        Assert.NotNull(Session.Find("cabinet"));
     }
 
     [Fact]

@@ -93,6 +93,7 @@ public class PuzzleTests
         using var session = Session.InChapter(4, "Detergent");
         session.Do("tap bowl", "tap MessageWindow", "tap Bowl");
         Assert.False(shown("DetergentBefore"));
+        Assert.Null(Session.Find("vase"));
         session.Do("tap Detergent", "tap Bowl");
         Assert.True(shown("DetergentBefore"));
         Assert.Equal(2, PlayerPrefs.GetInt("bowl_state"));

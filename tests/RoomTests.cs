@@ -76,6 +76,10 @@ public class RoomTests
         Assert.Contains("[text] 2階の見取り図だ。", output);
         Assert.Equal(new[] { "2F", "寝室", "stairs" }, buttons());
         Assert.Contains("[text] 寝室だ。", session.Do("tap 寝室"));
+
+        output = session.Do("tap MessageWindow", "tap ラウンジ", "tap MessageWindow", "tap exit", "tap MessageWindow", "tap MessageWindow", "tap MessageWindow", "tap MapButton", "tap MessageWindow");
+        Assert.Contains("[text] 3章の見取り図だ。", output);
+        Assert.Equal(new[] { "1F", "ラウンジ" }, buttons());
     }
 
     [Fact]
