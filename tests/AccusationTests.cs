@@ -55,8 +55,10 @@ public class AccusationTests
 
         session.Do("tap MessageWindow", "wait 1", "tap RetryButton", "tap footprint", "tap MessageWindow");
         Assert.Equal(2, PlayerPrefs.GetInt("5_aisle_5_2"));
-        session.Do("tap SearchFinishButton", "tap Tomokazu", "tap YesButton", "tap MessageWindow", "tap Watch", "tap MessageWindow", "tap ItemUseButton");
-        var output = session.Do("tap MessageWindow", "tap MessageWindow", "wait 1", "tap NextPersonButton");
+        PlayerPrefs.SetInt("final_code", 1);
+        PlayerPrefs.SetInt("quiz_pic", 1);
+        session.Do(Session.LastAccusation);
+        var output = session.Do("tap MessageWindow", "tap MessageWindow", "tap MessageWindow", "wait 1", "tap NextPersonButton");
         Assert.Equal(5, PlayerPrefs.GetInt("roundDoubt"));
         Assert.Contains("[text] 事件は解決した。", output);
         Assert.Null(Session.Find("SearchFinishButton"));

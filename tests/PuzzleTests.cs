@@ -48,20 +48,22 @@ public class PuzzleTests
     [Fact]
     public void FinalLetterCodeIsTimedAndEndsRightOrBad()
     {
-        using var session = Session.InChapter(5);
-        session.Do("tap code_box", "tap MessageWindow");
+        using var session = Session.InLastAccusation();
         Assert.NotNull(Session.Find("FinalCode"));
         Assert.InRange(int.Parse(text("CountDown")), 15, 19);
+        session.Do("tap MessageWindow", "tap SettingsButton");
+        Assert.Null(Session.Find("SettingMenu"));
+        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("wait 20"));
+        Assert.Null(Session.Find("CharaInput"));
+        session.Do("tap MessageWindow", "tap RetryButton");
+        Session.AssertRoomButtonsOnce();
+
+        session.Do(Session.LastAccusation);
         session.Do("tap LetterUp1");
         Assert.Equal(("B", "A"), (text("FinalLetter1"), text("Letter1")));
         var output = session.Do(Session.Taps("LetterUp2", 4).Concat(Session.Taps("LetterUp4", 3)).ToArray());
         Assert.Contains("[se] correct_answer", output);
         Assert.Contains("[text] 暗号が解けた！", output);
-        Assert.Null(Session.Find("CharaInput"));
-
-        PlayerPrefs.SetInt("final_code", 0);
-        session.Do("tap MessageWindow", "tap code_box", "tap MessageWindow");
-        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("wait 20"));
         Assert.Null(Session.Find("CharaInput"));
     }
 

@@ -53,7 +53,8 @@ public class PuzzleTwoTests
     [Fact]
     public void ItemOnPropOpensItWithTheItemAndGivesTheSecondItem()
     {
-        using var session = Session.InChapter(3, "Soap");
+        using var session = Session.InChapter(3);
+        Assert.Contains("[se] item_get", session.Do("tap shelf", "tap MessageWindow"));
         session.Do("tap laundry", "tap MessageWindow", "tap Prop");
         Assert.Equal("Texture/expand/laundry_before", Session.Find("Prop").GetComponent<Image>().overrideSprite.name);
         session.Do("tap Soap", "tap Prop");
@@ -100,18 +101,19 @@ public class PuzzleTwoTests
     [Fact]
     public void TimedPictureQuizSwapsSpritesAndFailsAfterThirtySeconds()
     {
-        using var session = Session.InChapter(5);
-        session.Do("tap quiz", "tap MessageWindow");
+        using var session = Session.InLastAccusation("final_code");
+        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("tap MessageWindow", "wait 30"));
+        Assert.Null(Session.Find("PicTouch"));
+        session.Do("tap MessageWindow", "tap RetryButton");
+        Session.AssertRoomButtonsOnce();
+
+        session.Do(Session.LastAccusation);
+        session.Do("tap MessageWindow");
         session.Do(Session.Taps("Pic1", 4));
         Assert.Equal("Texture/pic1_0", Session.Find("Pic1").GetComponent<Image>().overrideSprite.name);
         session.Do(Session.Taps("Pic1", 2).Concat(Session.Taps("Pic2", 1)).ToArray());
         Assert.Equal("Texture/pic1_2", Session.Find("Pic1").GetComponent<Image>().overrideSprite.name);
         Assert.Contains("[text] 写真の向きがそろった！", session.Do(Session.Taps("Pic3", 3)));
-
-        PlayerPrefs.SetInt("quiz_pic", 0);
-        session.Do("tap MessageWindow", "tap quiz", "tap MessageWindow");
-        Assert.Contains("[text] 足立は逃げてしまった……。", session.Do("wait 30"));
-        Assert.Null(Session.Find("PicTouch"));
     }
 
     [Fact]
@@ -143,9 +145,8 @@ public class PuzzleTwoTests
 
         PlayerPrefs.SetInt("chapter_number", 5);
         PlayerPrefs.SetInt("5_beforeInitialize", 1);
-        PlayerPrefs.SetInt("5_Remote", 1);
         session.Restart();
-        session.Do("tap StartButton", "tap tv", "tap MessageWindow", "tap Remote", "tap TvScreen");
+        session.Do("tap StartButton", "tap cabinet", "tap MessageWindow", "tap tv", "tap MessageWindow", "tap Remote", "tap TvScreen");
         Assert.NotNull(Session.Find("FifthAnswer"));
         PlayerPrefs.SetInt("5_aisle_5_4", 2);
         session.Do("tap TvScreen");

@@ -55,6 +55,27 @@ sealed class Session : IDisposable
         return session;
     }
 
+    /// <summary>From the room, the last accusation up to the culprit's run.</summary>
+    public static readonly string[] LastAccusation = { "tap SearchFinishButton", "tap Tomokazu", "tap YesButton", "tap MessageWindow", "tap Watch", "tap MessageWindow", "tap ItemUseButton", "tap MessageWindow", "tap MessageWindow", "tap MessageWindow" };
+
+    /// <summary>A chapter-5 game played to the culprit's run in the last accusation, the named puzzles saved as solved.</summary>
+    public static Session InLastAccusation(params string[] solved)
+    {
+        var session = InChapter(5, "Watch");
+        PlayerPrefs.SetInt("roundDoubt", 4);
+        PlayerPrefs.SetInt("5_aisle_5_2", 2);
+        foreach (var name in solved) PlayerPrefs.SetInt(name, 1);
+        session.Do(LastAccusation);
+        return session;
+    }
+
+    /// <summary>The room's buttons, each once.</summary>
+    public static void AssertRoomButtonsOnce()
+    {
+        var names = Find("Buttons").transform.Cast<Transform>().Select(t => t.name).ToArray();
+        Assert.Equal(names.Distinct(), names);
+    }
+
     /// <summary>The same tap, that many times.</summary>
     public static string[] Taps(string name, int times) => Enumerable.Repeat("tap " + name, times).ToArray();
 
