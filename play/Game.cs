@@ -60,7 +60,7 @@ public static class Game
                 Engine.PressKey(key);
                 break;
             default:
-                Console.WriteLine("commands: tap NAME [METHOD [ARG]], slide NAME VALUE, drag NAME DX, key Escape, wait SECONDS, look, quit");
+                Console.WriteLine("commands: tap NAME, slide NAME VALUE, drag NAME DX, key Escape, wait SECONDS, look, quit");
                 return true;
         }
         Engine.Run(Settle);
@@ -103,31 +103,10 @@ public static class Game
     {
         var target = find(words[1]);
         if (target == null) return;
-        if (words.Length > 2)
-        {
-            invoke(target, words[2], words.Skip(3).ToArray());
-            return;
-        }
         var toggle = target.GetComponent<Toggle>();
         if (toggle != null) toggle.isOn = !toggle.isOn;
         else if (target.GetComponent<Button>() is Button button) button.onClick.Invoke();
         else Console.WriteLine($"{words[1]} takes no tap.");
-    }
-
-    // The public method a button on the object, or on one that holds it, is wired to.
-    static void invoke(GameObject target, string method, string[] args)
-    {
-        for (var t = target.transform; t != null; t = t.parent)
-        {
-            foreach (var c in t.gameObject.components)
-            {
-                var m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
-                if (m == null) continue;
-                Engine.Guard(() => m.Invoke(c, m.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray()));
-                return;
-            }
-        }
-        Console.WriteLine($"No {method} is wired on {target.name}.");
     }
 
     // Presses at x 0 and moves to dx in ten steps, a frame apart.
@@ -188,6 +167,7 @@ public static class Game
         var r = go.transform.localRotation;
         var angle = Math.Round(2 * Math.Atan2(r.z, r.w) * 180 / Math.PI);
         if (angle > 180) angle -= 360;
+        if (angle <= -180) angle += 360;
         if (angle != 0) yield return $"rot {angle}";
     }
 }
