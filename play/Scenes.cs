@@ -325,11 +325,12 @@ static class Scenes
         return image.gameObject;
     }
 
-    // The handle is what follows the drag.
+    // The handle, at the right end of the lever, is what follows the drag.
     static GameObject touchDrag(string path)
     {
         var root = touchButton(path);
         var handle = Image(path.Substring("Prefab/small/TouchDrag_".Length) + "Handle", root);
+        handle.Rect().anchoredPosition = new Vector2(40, 0);
         handle.gameObject.AddComponent<DraggedObject>().Set("transform", handle.Rect());
         return root;
     }

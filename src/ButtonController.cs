@@ -114,12 +114,12 @@ public class ButtonController : MonoBehaviour
     private List<TouchButtonDto> parseButtonCondition(TextAsset textAsset)
     {
         // csv解析
-        string[] lines = textAsset.text.Split('\n');
+        string[] lines = textAsset.text.TrimEnd().Split('\n');
 
         List<TouchButtonDto> touchButtonDtoList = new List<TouchButtonDto>();
 
-        // Every line is parsed, so a trailing newline produces an empty line and fails on reg[1];
-        // a '\r' from CRLF line endings stays on Value.
+        // Every line is parsed, so a blank line within the text fails on reg[1]; a '\r' from CRLF
+        // line endings stays on Value.
         for (int i = 0; i < lines.Length; i++)
         {
             string sTemp = lines[i];

@@ -26,11 +26,11 @@ public class ChapterController : MonoBehaviour
     private List<ChapterDto> parseButtonCondition(TextAsset textAsset)
     {
         // csv解析
-        string[] lines = textAsset.text.Split('\n');
+        string[] lines = textAsset.text.TrimEnd().Split('\n');
 
         List<ChapterDto> chapterDtoList = new List<ChapterDto>();
 
-        // As with the button CSV, a blank trailing line makes the parse throw.
+        // As with the button CSV, a blank line within the text makes the parse throw.
         for (int i = 0; i < lines.Length; i++)
         {
             string sTemp = lines[i];

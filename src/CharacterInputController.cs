@@ -111,7 +111,7 @@ public class CharacterInputController : MonoBehaviour
         
         var inputValue = int.Parse(stringValue);
 
-        if(goalNumber == inputValue){
+        if(goalNumber == inputValue && PlayerPrefs.GetInt(prefsCharacterInput) != 1){
             Debug.LogWarning("correct");
             AudioController.Play("correct_answer");
             // Setting the prefs key to 1 makes isUnLocked false, which freezes input from then on.

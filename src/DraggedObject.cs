@@ -59,9 +59,9 @@ public class DraggedObject : MonoBehaviour
                 transform.anchoredPosition = nowPosition;
                 Debug.LogWarning($"this.initPosition.x + nowPosition.x = {initPosition.x + nowPosition.x}");
 
-                // Once initPosition.x plus the new x falls below -80, the object locks in place
-                // for good; e.g. with both starting at 0, a 90-unit drag gives -90 and stops it.
-                if(initPosition.x + nowPosition.x < -80f){
+                // Once the object is more than 80 units left of its layout position, it locks in
+                // place for good; e.g. a 90-unit drag from the layout position stops it.
+                if(nowPosition.x - initPosition.x < -80f){
                         hasStopped = true;
                 }
             }

@@ -90,8 +90,8 @@ public class ItemController : MonoBehaviour
 	private List<ItemDto> parseButtonCondition(TextAsset textAsset)
 	{
 		// Every line must hold at least three comma-separated fields with an integer first; a
-		// blank line, including one after a final newline, makes int.Parse throw.
-		string[] lines = textAsset.text.Split('\n');
+		// blank line within the text makes int.Parse throw. A final newline is trimmed first.
+		string[] lines = textAsset.text.TrimEnd().Split('\n');
 		List<ItemDto> lists = new List<ItemDto>();
 		for (int i = 0; i < lines.Length; i++)
 		{

@@ -359,7 +359,10 @@ public class PicTouchController : MonoBehaviour
             }
 
             correctLabel.enabled = true;
-            StartCoroutine(lateShowCorrect());
+            if (TutorialManager.Instance.GetChapterNumber() == 5)
+            {
+                StartCoroutine(lateShowCorrect());
+            }
         }
     }
 

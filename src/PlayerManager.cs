@@ -165,12 +165,11 @@ public class PlayerManager : MonoBehaviour
     /// </summary>
     private void setSoundVolume()
     {
-        // Reads the saved PlayerPrefs values, not the fields; a muted channel gets 0 and a volume
-        // never saved reads as 0.
-        advConfig.BgmVolume = PlayerPrefs.GetInt("BgmMute", 0) != 1 ? PlayerPrefs.GetFloat("BgmVolume") : 0;
-        advConfig.VoiceVolume = PlayerPrefs.GetInt("VoiceMute", 0) != 1 ? PlayerPrefs.GetFloat("VoiceVolume") : 0;
+        // Applies the volume fields with the saved mutes; a muted channel gets 0.
+        advConfig.BgmVolume = PlayerPrefs.GetInt("BgmMute", 0) != 1 ? bgmVolume : 0;
+        advConfig.VoiceVolume = PlayerPrefs.GetInt("VoiceMute", 0) != 1 ? voiceVolume : 0;
         // Effect volume and mute are applied to the "Ambience" audio category.
-        AudioController.SetCategoryVolume("Ambience", PlayerPrefs.GetInt("EffectMute", 0) != 1 ? PlayerPrefs.GetFloat("EffectVolume") : 0);
+        AudioController.SetCategoryVolume("Ambience", PlayerPrefs.GetInt("EffectMute", 0) != 1 ? effectVolume : 0);
     }
 
     /// <summary>

@@ -30,8 +30,8 @@ public class SafeController : MonoBehaviour
     /// </summary>
     private int correctNumber = 0; //!< 正解の数字
     /// <summary>
-    /// Grows by one entry per confirm and is only recreated in Init, so each attempt adds to the
-    /// earlier ones.
+    /// Grows by one entry per confirm and is emptied when a wrong attempt has as many steps as the
+    /// correct number has digits.
     /// </summary>
     private List<int> leftOrRightList; //!< 押された左 or 右 をチェック。
     private List<int> numberList; //!< 押された数字
@@ -100,7 +100,7 @@ public class SafeController : MonoBehaviour
         leftOrRightList.Add(intIsLeft);
         numberList.Add(number);
 
-        // On a wrong answer only the dial is reset; the recorded lists keep their entries.
+        // On a wrong answer the dial is reset; the recorded steps are cleared once they are complete.
         if (checkUnLock())
         {
             AudioController.Play("equipment_open");
@@ -115,6 +115,11 @@ public class SafeController : MonoBehaviour
             TutorialManager.Instance.CallScenerio(string.Format("{0}_{1}", prefsName, PlayerPrefs.GetInt(prefsName)), false);
         } else {
             AudioController.Play("change_dial");
+            if (numberList.Count >= correctNumber.ToString().Length)
+            {
+                leftOrRightList.Clear();
+                numberList.Clear();
+            }
             isLeft = false;
             number = 0;
             numberText.text = number.ToString();

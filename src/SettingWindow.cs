@@ -23,22 +23,28 @@ public class SettingWindow : MonoBehaviour
     [SerializeField]
     private GameObject roomTitleGameObject;
 
+    private System.Action onInitialized;
+    private System.Action<string, bool> onChangedCanShow;
+    private System.Action<string> onStartAd;
+    private System.Action<string, int, bool, string> onFinishedAd;
+    private System.Action<string, Maio.FailReason> onFailed;
+
     void Start()
     {
-        Maio.OnInitialized += () => {
+        Maio.OnInitialized += onInitialized = () => {
             Debug.LogFormat("Maio. OnInitialized()");
         };
 
-        Maio.OnChangedCanShow += (string zoneId, bool newValue) => {
+        Maio.OnChangedCanShow += onChangedCanShow = (string zoneId, bool newValue) => {
             Debug.LogFormat("Maio. OnChangedCanShow('{0}',{1}))", zoneId, newValue);
         };
 
-        Maio.OnStartAd += (string zoneId) => {
+        Maio.OnStartAd += onStartAd = (string zoneId) => {
             Debug.LogFormat("Maio OnStartAd('{0}')", zoneId);
         };
 
         // A skipped video gives no reward.
-        Maio.OnFinishedAd += (string zoneId, int playtime, bool skipped, string rewardParam) => {
+        Maio.OnFinishedAd += onFinishedAd = (string zoneId, int playtime, bool skipped, string rewardParam) => {
             if(!skipped)
             {
                 doReward();
@@ -46,13 +52,25 @@ public class SettingWindow : MonoBehaviour
         };
 
         // A failure takes the same reward path as a finished ad.
-        Maio.OnFailed += (string zoneId, Maio.FailReason reason) => {
+        Maio.OnFailed += onFailed = (string zoneId, Maio.FailReason reason) => {
             UnityEngine.Debug.LogFormat("Maio.OnFailed({0}, {1})", zoneId == null ? "null" : string.Format("'{0}'", zoneId), reason);
             doReward();
         };
         
         Maio.SetAdTestMode(false);
         Maio.Start(MEDIA_ID);
+    }
+
+    /// <summary>
+    /// The SDK's events are static, so this window's handlers go with it.
+    /// </summary>
+    void OnDestroy()
+    {
+        Maio.OnInitialized -= onInitialized;
+        Maio.OnChangedCanShow -= onChangedCanShow;
+        Maio.OnStartAd -= onStartAd;
+        Maio.OnFinishedAd -= onFinishedAd;
+        Maio.OnFailed -= onFailed;
     }
 
     /// <summary>
@@ -139,8 +157,8 @@ public class SettingWindow : MonoBehaviour
     private List<HintDto> parseHintCondition(TextAsset textAsset)
     {
         // Each line needs an integer, a comma, then the text. Text after a second comma is
-        // dropped, and an empty line, e.g. after a trailing newline, makes int.Parse throw.
-        string[] lines = textAsset.text.Split('\n');
+        // dropped, and an empty line within the text makes int.Parse throw.
+        string[] lines = textAsset.text.TrimEnd().Split('\n');
         List<HintDto> conditionList = new List<HintDto>();
         for (int i=0; i < lines.Length; i++)
         {

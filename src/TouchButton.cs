@@ -180,7 +180,6 @@ public class TouchButton : MonoBehaviour
                         }
                     }
                 }
-                TutorialManager.Instance.CallScenerio(touchButtonDto.jumpLabel, false);
                 break;
             default:
                 break;

@@ -276,6 +276,7 @@ public class TutorialManager : MonoBehaviour
         {
             if(!canTouchTopBar)
             {
+                headerBarTransform.DOKill();
                 headerBarTransform.anchoredPosition = new Vector3(202.7f, 665f, 0f);
                 hasTopBarAnimationFinished = false;
             }

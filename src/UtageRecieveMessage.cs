@@ -160,9 +160,8 @@ public class UtageRecieveMessage : MonoBehaviour
                 }
                 break;
             case "ShakeWindow":
-                // float.Parse follows the current culture, so the decimal separator in Arg2 must
-                // match the device locale.
-                var vibrationPower = float.Parse(command.Arg2);
+                // Arg2 is read with a '.' decimal separator whatever the device locale.
+                var vibrationPower = float.Parse(command.Arg2, System.Globalization.CultureInfo.InvariantCulture);
                 TutorialManager.Instance.ShakeWindow(vibrationPower);
                 break;
             case "SetHint":

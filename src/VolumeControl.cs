@@ -130,7 +130,15 @@ public class VolumeControl : MonoBehaviour
 
 	private void OnDisable()
 	{
-
+		// OnEnable adds the listeners again.
+		if (volumeSlider)
+		{
+			volumeSlider.onValueChanged.RemoveAllListeners();
+		}
+		if (muteToggle)
+		{
+			muteToggle.onValueChanged.RemoveAllListeners();
+		}
 	}
 
 	///<summary>
@@ -144,13 +152,16 @@ public class VolumeControl : MonoBehaviour
 		onLabel.gameObject.SetActive(!mute);
 		offLabel.gameObject.SetActive(mute);
 
-		var colors = muteToggle.colors;
+		if (muteToggle)
+		{
+			var colors = muteToggle.colors;
 
-		colors.normalColor = mute ? this.backgroundColorMute : this.backgroundColorNormal;
-		colors.highlightedColor = mute ? this.mouseoverColorMute : this.mouseoverColorNomal;
-		colors.pressedColor = colors.highlightedColor;
+			colors.normalColor = mute ? this.backgroundColorMute : this.backgroundColorNormal;
+			colors.highlightedColor = mute ? this.mouseoverColorMute : this.mouseoverColorNomal;
+			colors.pressedColor = colors.highlightedColor;
 
-		muteToggle.colors = colors;
+			muteToggle.colors = colors;
+		}
 
 		if (toggleHandle != null)
 		{

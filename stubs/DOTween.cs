@@ -1,5 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the tweens the scripts call, run by the frame loop over their
-// duration, with their OnStart, OnUpdate and OnComplete callbacks.
+// duration, with their OnStart, OnUpdate and OnComplete callbacks, and DOKill.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -97,6 +97,9 @@ namespace DG.Tweening
                 var from = target.localScale;
                 return p => target.localScale = TweenManager.Lerp(from, endValue, p);
             });
+
+        // Stops the target's tweens where they are, without their OnComplete.
+        public static int DOKill(this Component target) => TweenManager.tweens.RemoveAll(t => t.target == target);
 
         // Random offsets up to strength that fade out, ending where it started.
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true) =>

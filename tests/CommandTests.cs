@@ -1,3 +1,4 @@
+using System.Globalization;
 using Stubs;
 using TMPro;
 using UnityEngine;
@@ -17,10 +18,13 @@ public class CommandTests
         Assert.Equal(1, PlayerPrefs.GetInt("study_book"));
 
         session.Do("tap MessageWindow");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Session.Click("lamp");
         Engine.Run(0.1f);
         Assert.NotEqual(Vector3.zero, Session.Find("Background").transform.localPosition);
         session.Do("tap MessageWindow");
+        CultureInfo.CurrentCulture = culture;
         Assert.Equal(Vector3.zero, Session.Find("Background").transform.localPosition);
         Assert.Contains("[se] thunder\n[bgm] stop\n[se] shake\n", session.Output);
 

@@ -127,6 +127,7 @@ public class PuzzleTests
         session.Do("tap small_launge_safe_before", "tap MessageWindow", "tap SafeNumberButton", "tap SafeNext");
         Assert.Equal(("右", "0"), (text("SafeDirection"), text("SafeNumber")));
         session.Do("tap BackButton", "tap MessageWindow", "tap small_launge_safe_before", "tap MessageWindow");
+        session.Do(Session.Taps("SafeNumberButton", 2).Append("tap SafeNext").Append("tap SafeLeftRight").Append("tap SafeNumberButton").Append("tap SafeNext").ToArray());
         var output = session.Do(Session.Taps("SafeNumberButton", 3).Append("tap SafeNext").Append("tap SafeLeftRight").Concat(Session.Taps("SafeNumberButton", 5)).Append("tap SafeNext").ToArray());
         Assert.Contains("[text] 金庫が開いた！中に紙が入っている。", output);
         Assert.Null(Session.Find("SafeDial"));

@@ -82,7 +82,8 @@ public class PuzzleTwoTests
         Assert.Equal(("4", 1), (PlayerPrefs.GetString("hint3"), PlayerPrefs.GetInt("pic_state")));
 
         output = session.Do("tap BackButton", "tap frame");
-        Assert.Contains("[text] 写真の向きがそろった！", output);
+        Assert.DoesNotContain("[text] 写真の向きがそろった！", output);
+        Assert.True(Session.Find("PicCorrect").GetComponent<TMP_Text>().enabled);
         Assert.Equal(new[] { -45f, -180f, 90f, 135f }, new[] { angle("Pic1"), angle("Pic2"), angle("Pic3"), angle("Pic4") });
     }
 
@@ -161,12 +162,12 @@ public class PuzzleTwoTests
     {
         using var session = Session.InChapter(1);
         session.Do("drag small_leverHandle 30");
-        Assert.Equal(0f, Session.Find("small_leverHandle").transform.localPosition.x);
+        Assert.Equal(40f, Session.Find("small_leverHandle").transform.localPosition.x);
         session.Do("drag small_leverHandle -50");
-        Assert.Equal(-50f, Session.Find("small_leverHandle").transform.localPosition.x);
+        Assert.Equal(-10f, Session.Find("small_leverHandle").transform.localPosition.x);
         session.Do("drag small_leverHandle -150");
-        Assert.Equal(-95f, Session.Find("small_leverHandle").transform.localPosition.x);
+        Assert.Equal(-55f, Session.Find("small_leverHandle").transform.localPosition.x);
         session.Do("drag small_leverHandle -20");
-        Assert.Equal(-95f, Session.Find("small_leverHandle").transform.localPosition.x);
+        Assert.Equal(-55f, Session.Find("small_leverHandle").transform.localPosition.x);
     }
 }

@@ -25,7 +25,12 @@ public class RoomTests
         Assert.Equal(1, PlayerPrefs.GetInt("1_kitchen_1"));
         Assert.Contains("[text] 片付いたキッチンだ。", output);
 
-        output = session.Do("tap MessageWindow", "tap ラウンジ", "tap small_door", "tap MessageWindow", "tap BackButton");
+        session.Do("tap MessageWindow", "tap ラウンジ", "tap small_box", "tap MessageWindow");
+        Session.Click("BackButton");
+        Engine.Run(0.1f);
+        output = session.Do("tap small_door", "tap MessageWindow");
+        Assert.Equal(665f, Session.Find("HeaderBar").transform.localPosition.y);
+        output += session.Do("tap BackButton");
         Assert.Contains("[text] 玄関ホールだ。", output.Substring(output.IndexOf("> tap BackButton")));
         Assert.Equal("small_door", title());
 

@@ -39,13 +39,19 @@ public class SettingsTests
         var output = session.Do("tap SettingsButton", "tap ReturnTopButton");
         Assert.Contains("[log] sceneLoaded (scene : Title)", output);
         Assert.NotNull(Session.Find("StartButton"));
+
+        session.Do("tap StartButton", "tap SettingsButton", "tap AdMovieButton");
+        Assert.Null(Session.Find("SettingMenu"));
+        Assert.True(shown("HintText") && shown("BossText"));
     }
 
     [Fact]
     public void VolumeSlidersAndMutesAreSavedAppliedAndRestored()
     {
         using var session = Session.InChapter(1);
-        session.Do("tap SettingsButton", "slide BgmSlider 3", "slide VoiceSlider 2");
+        session.Do("tap SettingsButton");
+        Assert.Equal((0.5f, 0.5f, 0.5f), (config().BgmVolume, config().VoiceVolume, AudioController.volumes["Ambience"]));
+        session.Do("slide BgmSlider 3", "slide VoiceSlider 2");
         Assert.Equal((0.3f, 0.2f), (PlayerPrefs.GetFloat("BgmVolume"), config().VoiceVolume));
         session.Do("tap BgmMute");
         Assert.Equal((1, 0f), (PlayerPrefs.GetInt("BgmMute"), config().BgmVolume));

@@ -61,6 +61,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed) throw new MissingReferenceException();
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
