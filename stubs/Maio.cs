@@ -45,6 +45,6 @@ public static class Maio
     {
         Console.WriteLine("[ad] rewarded video");
         OnStartAd?.Invoke("");
-        Stubs.Engine.scheduler.Schedule(TimeSpan.FromSeconds(1), () => Stubs.Engine.Guard(() => OnFinishedAd?.Invoke("", 1, false, "")));
+        Stubs.Engine.scheduler.Schedule(TimeSpan.FromSeconds(1), () => OnFinishedAd?.Invoke("", 1, false, ""));
     }
 }
