@@ -46,27 +46,27 @@ public class UtageRecieveMessage : MonoBehaviour
             // Item Element
             case "ItemShow":
                 // Arg2 is an item index, not a name.
-                int itemid = int.Parse(command.Arg2);
+                int itemIndex = int.Parse(command.Arg2);
 
-                var item = ItemController.Instance.GetItemPresentByIndex(itemid);
-                item.Item.HasItem.Value = true; 
+                var itemPresenter = ItemController.Instance.GetItemPresentByIndex(itemIndex);
+                itemPresenter.Item.HasItem.Value = true; 
 
                 AudioController.Play("item_get");
                 // The key is chapter number and item object name, e.g. "2_Key", set to 1 so the
                 // pickup persists across sessions.
-                PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), item.gameObject.name), 1);
+                PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresenter.gameObject.name), 1);
                 TutorialManager.Instance.ShowItemController();
                 
 
                 break;
 
             case "MoveScenario":
-                string MoveScenario = command.Arg2;
-                int ScenarioNum = int.Parse(command.Arg3);
+                string moveScenarioLabel = command.Arg2;
+                int moveScenarioNum = int.Parse(command.Arg3);
 
                 // Stores under the raw label with no chapter prefix, unlike ChangeStatusMoveRoom
                 // and MoveRoomScenario.
-                PlayerPrefs.SetInt(MoveScenario, ScenarioNum);
+                PlayerPrefs.SetInt(moveScenarioLabel, moveScenarioNum);
                 break;
 
             case "EndScenario":
@@ -76,11 +76,11 @@ public class UtageRecieveMessage : MonoBehaviour
                 break;
 
             case "PassCode":
-                var passCodeGameObjectName = command.Arg2;
-                var passCodeMoveNum = int.Parse(command.Arg3);
-                var passCodeValueMoveLabel = int.Parse(command.Arg4);
-                var passCodeScenarioNum = int.Parse(command.Arg5);
-                TutorialManager.Instance.ShowPassCode(passCodeGameObjectName, passCodeMoveNum, passCodeValueMoveLabel, passCodeScenarioNum);
+                var prefsPassCode = command.Arg2;
+                var passCodeCorrectNumber = int.Parse(command.Arg3);
+                var passCodeItemImageType = int.Parse(command.Arg4);
+                var passCodeItemIndex = int.Parse(command.Arg5);
+                TutorialManager.Instance.ShowPassCode(prefsPassCode, passCodeCorrectNumber, passCodeItemImageType, passCodeItemIndex);
                 break;
             case "ShowWindow":
                 TutorialManager.Instance.TurningOnWindow();
@@ -91,28 +91,28 @@ public class UtageRecieveMessage : MonoBehaviour
                 TutorialManager.Instance.ChangeFloor(floor);
                 break;
             case "CharaInput":
-                var charaTouchInputField = command.Arg2;
-                var charaTouchMoveNum = int.Parse(command.Arg3);
-                var charaTouchMove = command.Arg4;
-                var reappear = command.Arg5;
-                TutorialManager.Instance.ShowCharaCode(charaTouchInputField, charaTouchMoveNum, charaTouchMove,reappear);
+                var prefsCharacterInput = command.Arg2;
+                var charaCorrectNumber = int.Parse(command.Arg3);
+                var characterCorrect = command.Arg4;
+                var characterInputMove = command.Arg5;
+                TutorialManager.Instance.ShowCharaCode(prefsCharacterInput, charaCorrectNumber, characterCorrect,characterInputMove);
                 break;
 
             case "IconChange":
-                var changeIconName = command.Arg2;
-                var changeTargetSprite = command.Arg3;
-                TutorialManager.Instance.IconChange(changeIconName, changeTargetSprite,false);
+                var deactiveObjectName = command.Arg2;
+                var activeObjectName = command.Arg3;
+                TutorialManager.Instance.IconChange(deactiveObjectName, activeObjectName,false);
                 break;
             case "HasIconChange":
-                var hasChangeIconName = command.Arg2;
-                var hasChangeTargetSprite = command.Arg3;
-                TutorialManager.Instance.IconChange(hasChangeIconName, hasChangeTargetSprite,true);
+                var hasChangeDeactiveObjectName = command.Arg2;
+                var hasChangeActiveObjectName = command.Arg3;
+                TutorialManager.Instance.IconChange(hasChangeDeactiveObjectName, hasChangeActiveObjectName,true);
                 break;
             
             case "ShowScrew":
-                var screwMoveNum = int.Parse(command.Arg2);
-                var screwChangeMoveNum = int.Parse(command.Arg3);
-                TutorialManager.Instance.ShowScrew(screwMoveNum, screwChangeMoveNum);
+                var screwSequenceNumber = int.Parse(command.Arg2);
+                var screwItemNumber = int.Parse(command.Arg3);
+                TutorialManager.Instance.ShowScrew(screwSequenceNumber, screwItemNumber);
                 break;
             case "CommonExpand":
                 StartCoroutine(TutorialManager.Instance.CommonExpand());
@@ -125,20 +125,20 @@ public class UtageRecieveMessage : MonoBehaviour
                 break;
             case "MoveScenarioUnderCondition":
                 var moveScenarioUnderConditionLabel = command.Arg2;
-                var moveScenarioConditionMoveNum = int.Parse(command.Arg3);
+                var moveScenarioConditionNum = int.Parse(command.Arg3);
                 var moveScenarioLabelNum = int.Parse(command.Arg4);
                 // Advances only when the stored value equals the condition. An absent key counts
                 // as 0.
-                if (moveScenarioConditionMoveNum == PlayerPrefs.GetInt(moveScenarioUnderConditionLabel))
+                if (moveScenarioConditionNum == PlayerPrefs.GetInt(moveScenarioUnderConditionLabel))
                 {
                     PlayerPrefs.SetInt(moveScenarioUnderConditionLabel, moveScenarioLabelNum);
                 }
                 break;
             case "ToiletBowl":
-                var gameObjectName = command.Arg2;
-                var toiletBowlConditionNum = int.Parse(command.Arg3);
-                var toiletBowlNumberLabel = int.Parse(command.Arg4);
-                TutorialManager.Instance.ShowToiletBowl(gameObjectName, toiletBowlConditionNum, toiletBowlNumberLabel);
+                var toiletBowlPrefsName = command.Arg2;
+                var toiletBowlItemNumber = int.Parse(command.Arg3);
+                var toiletBowlAfterPrefsNum = int.Parse(command.Arg4);
+                TutorialManager.Instance.ShowToiletBowl(toiletBowlPrefsName, toiletBowlItemNumber, toiletBowlAfterPrefsNum);
                 break;
             case "ToiletVase":
                 TutorialManager.Instance.ShowToiletVase(command.Arg2, int.Parse(command.Arg3), int.Parse(command.Arg4), command.Arg5);
@@ -161,47 +161,47 @@ public class UtageRecieveMessage : MonoBehaviour
                 break;
             case "ShakeWindow":
                 // Arg2 is read with a '.' decimal separator whatever the device locale.
-                var vibrationPower = float.Parse(command.Arg2, System.Globalization.CultureInfo.InvariantCulture);
-                TutorialManager.Instance.ShakeWindow(vibrationPower);
+                var shakeDurationTime = float.Parse(command.Arg2, System.Globalization.CultureInfo.InvariantCulture);
+                TutorialManager.Instance.ShakeWindow(shakeDurationTime);
                 break;
             case "SetHint":
-                var seeHintNumber = int.Parse(command.Arg2);
-                TutorialManager.Instance.SetHintNumber(seeHintNumber);
+                var hintNumber = int.Parse(command.Arg2);
+                TutorialManager.Instance.SetHintNumber(hintNumber);
                 break;
             case "Safe":
-                var safeInputField = command.Arg2;
-                var safeMoveNum = int.Parse(command.Arg3);
-                var safeMoveLabel = int.Parse(command.Arg4);
-                TutorialManager.Instance.ShowSafe(safeInputField, safeMoveNum, safeMoveLabel);
+                var safePrefsName = command.Arg2;
+                var safeLeftOrRight = int.Parse(command.Arg3);
+                var safeNumber = int.Parse(command.Arg4);
+                TutorialManager.Instance.ShowSafe(safePrefsName, safeLeftOrRight, safeNumber);
                 break;
             case "Phone":
-                var phoneName = command.Arg2;
-                var movePhoneLabelNum = int.Parse(command.Arg3);
-                var phoneOut = int.Parse(command.Arg4);
+                var phonePrefsName = command.Arg2;
+                var phoneCorrectDigits = int.Parse(command.Arg3);
+                var duringItemSelect = int.Parse(command.Arg4);
                 // Only 1 means true. Any other number is false.
-                TutorialManager.Instance.ShowPhone(phoneName, movePhoneLabelNum, phoneOut == 1 ? true : false);
+                TutorialManager.Instance.ShowPhone(phonePrefsName, phoneCorrectDigits, duringItemSelect == 1);
                 break;
 
             case "ItemTouch":
-                var itemTouchName = command.Arg2;
-                var itemTouchMoveNum = int.Parse(command.Arg3);
-                var itemTouchMove = command.Arg4;
-                var hasItem = command.Arg5;
-                TutorialManager.Instance.ShowItemTouch(itemTouchName, itemTouchMoveNum, itemTouchMove, hasItem);
+                var itemTouchPrefsName = command.Arg2;
+                var itemTouchItemType = int.Parse(command.Arg3);
+                var itemTouchIndexNumber = command.Arg4;
+                var itemTouchSpriteName = command.Arg5;
+                TutorialManager.Instance.ShowItemTouch(itemTouchPrefsName, itemTouchItemType, itemTouchIndexNumber, itemTouchSpriteName);
                 break;
             case "PicTouch":
-                var picTouchName = command.Arg2;
-                var picTouchMoveNum = int.Parse(command.Arg3);
-                var picTouchMoveLabel = int.Parse(command.Arg4);
-                var picTouchHasItem = command.Arg5;
-                TutorialManager.Instance.ShowPicTouch(picTouchName, picTouchMoveNum, picTouchMoveLabel,picTouchHasItem);
+                var picTouchPrefsName = command.Arg2;
+                var picTouchPicType = int.Parse(command.Arg3);
+                var picTouchCorrectNumber = int.Parse(command.Arg4);
+                var picTouchSpriteName = command.Arg5;
+                TutorialManager.Instance.ShowPicTouch(picTouchPrefsName, picTouchPicType, picTouchCorrectNumber,picTouchSpriteName);
                 break;
 
             case "Selection":
-                var selectionCsvFile = command.Arg2;
-                var hasItemSelection = command.Arg3;
-                var selectionItemNum = int.Parse(command.Arg4);
-                TutorialManager.Instance.ShowSelection(selectionCsvFile, hasItemSelection, selectionItemNum == 1 ? true : false);
+                var selectionPrefsName = command.Arg2;
+                var selectionStatements = command.Arg3;
+                var selectionHasDoubt = int.Parse(command.Arg4);
+                TutorialManager.Instance.ShowSelection(selectionPrefsName, selectionStatements, selectionHasDoubt == 1);
                 break;
 
             case "MoveRoomScenario":
@@ -230,8 +230,8 @@ public class UtageRecieveMessage : MonoBehaviour
                 break;
 
             case "AdTvScreen":
-                var tvScreenLabel = int.Parse(command.Arg2);
-                TutorialManager.Instance.ShowAdTvScreen(tvScreenLabel);
+                var tvScreenItemIndex = int.Parse(command.Arg2);
+                TutorialManager.Instance.ShowAdTvScreen(tvScreenItemIndex);
                 break;
             case "JumpScenario":
                 string label = command.Arg2;
@@ -242,9 +242,9 @@ public class UtageRecieveMessage : MonoBehaviour
                 TutorialManager.Instance.ShowBadEnding(badMessage);
                 break;
             case "DoubtItemUse":
-                var doubtCsvName = command.Arg2;
-                var doubtMove = int.Parse(command.Arg3);
-                TutorialManager.Instance.ShowDoubtItemUse(doubtCsvName, doubtMove);
+                var doubtScenarioPrefix = command.Arg2;
+                var doubtCorrectItemIndex = int.Parse(command.Arg3);
+                TutorialManager.Instance.ShowDoubtItemUse(doubtScenarioPrefix, doubtCorrectItemIndex);
                 break;
             case "DefeatDoubt":
                 var defeatNum = int.Parse(command.Arg2);
@@ -257,20 +257,20 @@ public class UtageRecieveMessage : MonoBehaviour
                 PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), mrLabel), mrValue);
                 break;
             case "PicTouchFinal":
-                var ptHasItem = command.Arg2;
-                var ptMove = int.Parse(command.Arg3);
-                var ptMoveLabel = int.Parse(command.Arg4);
-                var artefactColor = command.Arg5;
-                TutorialManager.Instance.ShowPicTouchFinal(ptHasItem, ptMove, ptMoveLabel,artefactColor);
+                var ptPrefsName = command.Arg2;
+                var ptPicType = int.Parse(command.Arg3);
+                var ptCorrectNumber = int.Parse(command.Arg4);
+                var ptSpriteName = command.Arg5;
+                TutorialManager.Instance.ShowPicTouchFinal(ptPrefsName, ptPicType, ptCorrectNumber,ptSpriteName);
                 break;
             case "CharaInputFinal":
-                var chtHasItemName = command.Arg2;
-                var chtMove = int.Parse(command.Arg3);
-                TutorialManager.Instance.ShowCharaCodeFinal(chtHasItemName, chtMove);
+                var chtPrefsCharacterInput = command.Arg2;
+                var chtCorrectNumber = int.Parse(command.Arg3);
+                TutorialManager.Instance.ShowCharaCodeFinal(chtPrefsCharacterInput, chtCorrectNumber);
                 break;
             case "ShowHideButtonController":
-                var ins = int.Parse(command.Arg2);
-                TutorialManager.Instance.ShowHideButtonController(ins == 1);
+                var isShowing = int.Parse(command.Arg2);
+                TutorialManager.Instance.ShowHideButtonController(isShowing == 1);
                 break;
             case "ChapterTitleOut":
                 TutorialManager.Instance.ChapterTitleOut();
