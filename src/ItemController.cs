@@ -106,7 +106,7 @@ public class ItemController : MonoBehaviour
 		return lists;
 	}
 
-	public ItemPresenter GetItemPresentByIndex(int index)
+	public ItemPresenter GetItemPresenterByIndex(int index)
 	{
 		UnityEngine.Debug.LogWarning(string.Format("index = {0}", index));
 		// Index must be within the list built by SetItemDataByCsv, otherwise this throws.

@@ -78,7 +78,7 @@ public class ItemTouchController : MonoBehaviour
 		}
 
 		// The item handed out is looked up by list position, unlike the required item above.
-		var itemPresenter = ItemController.Instance.GetItemPresentByIndex(newItemIndexNumber);
+		var itemPresenter = ItemController.Instance.GetItemPresenterByIndex(newItemIndexNumber);
 		AudioController.Play("item_get");
 		itemPresenter.Item.HasItem.Value = true;
 		// The gained item is stored per chapter as "<chapter>_<object name>".

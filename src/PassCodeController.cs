@@ -316,7 +316,7 @@ public class PassCodeController : MonoBehaviour
 	/// </summary>
 	void showItem()
 	{
-		var itemPresenter = ItemController.Instance.GetItemPresentByIndex(itemIndex);
+		var itemPresenter = ItemController.Instance.GetItemPresenterByIndex(itemIndex);
 		itemPresenter.Item.HasItem.Value = true;
 		PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresenter.gameObject.name), 1);
 		AudioController.Play("item_get");

@@ -166,9 +166,9 @@ public class PeepPhoneManager : MonoBehaviour
 
 		// Item index 6 is fixed for this phone; the item flag is saved under chapter number plus
 		// object name.
-		var itemPresent = ItemController.Instance.GetItemPresentByIndex(6); // ここだけ決め打ちだけど・・・
-        itemPresent.Item.HasItem.Value = true;
-		PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresent.gameObject.name), 1);
+		var itemPresenter = ItemController.Instance.GetItemPresenterByIndex(6); // ここだけ決め打ちだけど・・・
+        itemPresenter.Item.HasItem.Value = true;
+		PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresenter.gameObject.name), 1);
 		AudioController.Play("item_get");
 		TutorialManager.Instance.SetHintNumber(11);
         // Saving 1 makes Init open the browser screen next time.

@@ -79,9 +79,9 @@ public class SafeController : MonoBehaviour
         imageAfterPaper.SetActive(false);
         // Item index 7 is fixed for this safe; the saved key is chapter number plus the item
         // object's name.
-        var itemPresent = ItemController.Instance.GetItemPresentByIndex(7);
-        itemPresent.Item.HasItem.Value = true;
-        PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresent.gameObject.name), 1);
+        var itemPresenter = ItemController.Instance.GetItemPresenterByIndex(7);
+        itemPresenter.Item.HasItem.Value = true;
+        PlayerPrefs.SetInt(string.Format("{0}_{1}", TutorialManager.Instance.GetChapterNumber(), itemPresenter.gameObject.name), 1);
         AudioController.Play("item_get");
         TutorialManager.Instance.SetHintNumber(8);
         TutorialManager.Instance.ShowItem();

@@ -26,7 +26,7 @@ public class ScrewController : MonoBehaviour
         AudioController.Play("safe_click");
         // The click sound plays even when the item is not selected or this screw is already
         // turned.
-        if (!sequenceList.Any(sequence => sequence == 1) && ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value) {
+        if (!sequenceList.Any(sequence => sequence == 1) && ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value) {
             sequenceList.Add(1);
             leftTopTransform.rotation = Quaternion.Euler(0f, 0f, 90f);
             checkScrewSequence();
@@ -37,7 +37,7 @@ public class ScrewController : MonoBehaviour
     {
         if (!TutorialManager.Instance.IsPausingScenario()) return;
         AudioController.Play("safe_click");
-        if (!sequenceList.Any(sequence => sequence == 2) && ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value) {
+        if (!sequenceList.Any(sequence => sequence == 2) && ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value) {
             sequenceList.Add(2);
             leftBottomTransform.rotation = Quaternion.Euler(0f, 0f, 90f);
             checkScrewSequence();
@@ -48,7 +48,7 @@ public class ScrewController : MonoBehaviour
     {
         if (!TutorialManager.Instance.IsPausingScenario()) return;
         AudioController.Play("safe_click");
-        if (!sequenceList.Any(sequence => sequence == 3) && ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value) {
+        if (!sequenceList.Any(sequence => sequence == 3) && ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value) {
             sequenceList.Add(3);
             rightTopTransform.rotation = Quaternion.Euler(0f, 0f, 90f);
             checkScrewSequence();
@@ -59,7 +59,7 @@ public class ScrewController : MonoBehaviour
     {
         if (!TutorialManager.Instance.IsPausingScenario()) return;
         AudioController.Play("safe_click");
-        if (!sequenceList.Any(sequence => sequence == 4) && ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value) {
+        if (!sequenceList.Any(sequence => sequence == 4) && ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value) {
             sequenceList.Add(4);
             rightBottmTransform.rotation = Quaternion.Euler(0f, 0f, 90f);
             checkScrewSequence();

@@ -19,7 +19,7 @@ public class ToiletController : MonoBehaviour
     {
         // Acts only while the item at itemNumber is selected and the state is still 0, so it can
         // happen once per saved game.
-        if(ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value && PlayerPrefs.GetInt(prefsName) == 0)
+        if(ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value && PlayerPrefs.GetInt(prefsName) == 0)
         {
             detergentBefore.enabled = true;
             // Only the before image changes now; the next Init applies the stored afterPrefsNum in

@@ -22,7 +22,7 @@ public class ToiletVaseController : MonoBehaviour
     {
         // Needs the item at itemNumber selected; itemIndex is the separate item that the paper
         // grants.
-        if (ItemController.Instance.GetItemPresentByIndex(itemNumber).Item.IsSelected.Value && PlayerPrefs.GetInt(prefsName) == 0)
+        if (ItemController.Instance.GetItemPresenterByIndex(itemNumber).Item.IsSelected.Value && PlayerPrefs.GetInt(prefsName) == 0)
         {
             paper.enabled = true;
             beforeImage.enabled = false;
@@ -37,7 +37,7 @@ public class ToiletVaseController : MonoBehaviour
         if (PlayerPrefs.GetInt(prefsName) == 1)
         {
             PlayerPrefs.SetInt(prefsName, 2);
-            ItemPresenter itemPresenter = ItemController.Instance.GetItemPresentByIndex(itemIndex);
+            ItemPresenter itemPresenter = ItemController.Instance.GetItemPresenterByIndex(itemIndex);
             itemPresenter.Item.HasItem.Value = true;
             // Saves the granted item under "{chapter}_{presenter object name}" as 1 so it persists
             // between sessions.

@@ -48,7 +48,7 @@ public class UtageRecieveMessage : MonoBehaviour
                 // Arg2 is an item index, not a name.
                 int itemIndex = int.Parse(command.Arg2);
 
-                var itemPresenter = ItemController.Instance.GetItemPresentByIndex(itemIndex);
+                var itemPresenter = ItemController.Instance.GetItemPresenterByIndex(itemIndex);
                 itemPresenter.Item.HasItem.Value = true; 
 
                 AudioController.Play("item_get");
