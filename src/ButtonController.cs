@@ -10,13 +10,13 @@ public class ButtonController : MonoBehaviour
     public void SetButtonFromCsv(string fileName, int chapterNumber){
         Debug.LogWarning($"fileName = {fileName}");
         // A missing CSV leaves textAsset null, and parsing it will then throw.
-        TextAsset textAsset = Resources.Load<TextAsset>($"Csv/{fileName}") as TextAsset;
+        TextAsset textAsset = Resources.Load<TextAsset>($"Csv/{fileName}");
         Debug.LogWarning($"fileName = {fileName}");
-        List<TouchButtonDto> parseButtonCondition = this.parseButtonCondition(textAsset);
+        List<TouchButtonDto> touchButtonDtoList = parseButtonCondition(textAsset);
 
         this.chapterNumber = chapterNumber;
 
-            foreach (TouchButtonDto touchButtonDto in parseButtonCondition)
+            foreach (TouchButtonDto touchButtonDto in touchButtonDtoList)
             {
 
                 GameObject button = null;
@@ -55,7 +55,7 @@ public class ButtonController : MonoBehaviour
                     button = (GameObject)Instantiate(Resources.Load($"Prefab/small/TouchDrag_{touchButtonDto.buttonId}"));
                 }else if(touchButtonDto.Type == 11){
                     button = (GameObject)Instantiate(Resources.Load("Prefab/MapText"));
-                    var text = button.transform.FindChild("Text").GetComponent<TextMeshProUGUI>() as TextMeshProUGUI;
+                    var text = button.transform.FindChild("Text").GetComponent<TextMeshProUGUI>();
                     text.text = touchButtonDto.buttonId;
                 }else if(touchButtonDto.Type == -8){
                      button = (GameObject)Instantiate(Resources.Load("Prefab/ArrowButton"));
@@ -71,42 +71,42 @@ public class ButtonController : MonoBehaviour
                 // is.
                 if(touchButtonDto.Type == 0 || touchButtonDto.Type == 1 || touchButtonDto.Type == 2 || touchButtonDto.Type == 3 || touchButtonDto.Type == 8 || touchButtonDto.Type == 7){
                     if(TutorialManager.Instance.HasDebugMode()){
-                        Image textColor = button.GetComponent<Image>() as Image;
-                        textColor.color = new Color(1,1,1, 0);
+                        Image image = button.GetComponent<Image>();
+                        image.color = new Color(1,1,1, 0);
                     }
                 }else{
                     // Every other type is assumed to have an Image; only -1 to -4 are recoloured,
                     // the rest keep the prefab colour.
-                    Image textColor = button.GetComponent<Image>() as Image;
+                    Image image = button.GetComponent<Image>();
                     switch(touchButtonDto.Type){
                         case -1 :
-                            textColor.color = new Color(0.34901962f, 0.50980395f, 0.5137255f);
+                            image.color = new Color(0.34901962f, 0.50980395f, 0.5137255f);
                             break;
                         case -2 :
-                            textColor.color = new Color(0.5647059f, 0.54509807f, 0.6431373f);
+                            image.color = new Color(0.5647059f, 0.54509807f, 0.6431373f);
                             break;
                         case -3 :
-                            textColor.color = new Color(0.30980393f, 0.3647059f, 0.44705883f);
+                            image.color = new Color(0.30980393f, 0.3647059f, 0.44705883f);
                             break;
                         case -4 :
-                            textColor.color = new Color(0.45490196f, 0.24705882f, 0.28627452f);
+                            image.color = new Color(0.45490196f, 0.24705882f, 0.28627452f);
                             break;
                     }
                 }
                     
 
-                TouchButton button_2 = button.GetComponent<TouchButton>();
+                TouchButton touchButton = button.GetComponent<TouchButton>();
                 // The DTO is assigned before SetButton and ButtonType, and IsReady is set last,
                 // after parenting, so the button is marked ready only once fully set up.
-                button_2.touchButtonDto = touchButtonDto;
-                button_2.SetButton();
-                button_2.ButtonType = touchButtonDto.Type;
+                touchButton.touchButtonDto = touchButtonDto;
+                touchButton.SetButton();
+                touchButton.ButtonType = touchButtonDto.Type;
 
                 // Passing false keeps the prefab's local layout instead of keeping its world
                 // position.
                 button.transform.SetParent(this.transform, false);
         
-                button_2.IsReady = true;
+                touchButton.IsReady = true;
             }
     }
 
@@ -122,8 +122,7 @@ public class ButtonController : MonoBehaviour
         // line endings stays on Value.
         for (int i = 0; i < lines.Length; i++)
         {
-            string sTemp = lines[i];
-            string[] reg = sTemp.Split(',');
+            string[] reg = lines[i].Split(',');
 
             TouchButtonDto touchButtonDto = new TouchButtonDto();
 

@@ -8,22 +8,22 @@ public class ChapterController : MonoBehaviour
     public void SetChapterFromCsv(){
         // The chapter list comes from Resources/Csv/chapter and has one entry per line.
         TextAsset textAsset = Resources.Load("Csv/chapter") as TextAsset;
-        List<ChapterDto> parseButtonCondition = this.parseButtonCondition(textAsset);
+        List<ChapterDto> chapterDtoList = parseChapterCondition(textAsset);
 
-        foreach (ChapterDto chapterDto in parseButtonCondition)
+        foreach (ChapterDto chapterDto in chapterDtoList)
         {
             GameObject button = (GameObject)Instantiate(Resources.Load("Prefab/Chapter"));
 
-            ChapterButton button_2 = button.GetComponent<ChapterButton>();
-            button_2.ChapterDto = chapterDto;
-            button_2.SetButton();
+            ChapterButton chapterButton = button.GetComponent<ChapterButton>();
+            chapterButton.ChapterDto = chapterDto;
+            chapterButton.SetButton();
 
-            button_2.transform.SetParent(this.transform, false);
+            chapterButton.transform.SetParent(this.transform, false);
         }
     }
 
     // csvを解析
-    private List<ChapterDto> parseButtonCondition(TextAsset textAsset)
+    private List<ChapterDto> parseChapterCondition(TextAsset textAsset)
     {
         // csv解析
         string[] lines = textAsset.text.TrimEnd().Split('\n');
@@ -33,8 +33,7 @@ public class ChapterController : MonoBehaviour
         // As with the button CSV, a blank line within the text makes the parse throw.
         for (int i = 0; i < lines.Length; i++)
         {
-            string sTemp = lines[i];
-            string[] reg = sTemp.Split(',');
+            string[] reg = lines[i].Split(',');
 
             ChapterDto chapterDto = new ChapterDto();
 

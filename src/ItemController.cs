@@ -46,7 +46,7 @@ public class ItemController : MonoBehaviour
 	{
 		var textAsset = Resources.Load(string.Format("Csv/{0}", fileName)) as TextAsset;
 		
-		var itemParams = parseButtonCondition(textAsset);
+		var itemParams = parseItemCondition(textAsset);
 		// Replaces the list outright; existing child objects are not removed here (see
 		// DeleteItems).
 		items = new List<ItemPresenter>();
@@ -87,7 +87,7 @@ public class ItemController : MonoBehaviour
 		TutorialManager.Instance.SetConditionOfItem(items);
 	}
 
-	private List<ItemDto> parseButtonCondition(TextAsset textAsset)
+	private List<ItemDto> parseItemCondition(TextAsset textAsset)
 	{
 		// Every line must hold at least three comma-separated fields with an integer first; a
 		// blank line within the text makes int.Parse throw. A final newline is trimmed first.
@@ -95,13 +95,12 @@ public class ItemController : MonoBehaviour
 		List<ItemDto> lists = new List<ItemDto>();
 		for (int i = 0; i < lines.Length; i++)
 		{
-			string line = lines[i];
-			string[] lineArray = line.Split(',');
-			var buttonCondition = new ItemDto();
-			buttonCondition.Index = int.Parse(lineArray[0]);
-			buttonCondition.itemName = lineArray[1];
-			buttonCondition.ItemNameScenario = lineArray[2];
-			lists.Add(buttonCondition);
+			string[] lineArray = lines[i].Split(',');
+			var itemDto = new ItemDto();
+			itemDto.Index = int.Parse(lineArray[0]);
+			itemDto.itemName = lineArray[1];
+			itemDto.ItemNameScenario = lineArray[2];
+			lists.Add(itemDto);
 		}
 		return lists;
 	}

@@ -17,7 +17,7 @@ public class ItemPresenter : MonoBehaviour
 	{
 		// Item is only created in Start, so callers must not reach it before this object's first
 		// frame.
-		Item = new global::Item();
+		Item = new Item();
 
 		Item.IsSelected.Subscribe(isSelected =>
 		                          {
