@@ -57,7 +57,7 @@ public class GameSceneManager : SingletonBehaviour<GameSceneManager>
 				KeyValuePair<GameObject, Action> item = escapeEventCallbackList[i];
 				
 				// キャンバス、コールバックの妥当性チェック
-				if (item.Key == null || !ExtensionsForGenerics.IsCorrectType(item.Key) || item.Key.activeSelf == false || item.Value == null || !ExtensionsForGenerics.IsCorrectType(item.Value))
+				if (item.Key == null || !item.Key.IsCorrectType() || item.Key.activeSelf == false || item.Value == null || !item.Value.IsCorrectType())
 				{
 					// Entries whose object is destroyed, inactive or has no callback are skipped
 					// but stay in the list.
@@ -184,12 +184,12 @@ public class GameSceneManager : SingletonBehaviour<GameSceneManager>
 		while ( ! async.isDone ) 
 		{ 
 			// Convert to 0.0f ~ 1.0f
-			SceneManager<global::LoadingSceneManager>.Instance.SetLoadingProgress(async.progress / 0.9f);
+			SceneManager<LoadingSceneManager>.Instance.SetLoadingProgress(async.progress / 0.9f);
 			yield return null;
 		}
 		yield return async;
 		// final progressbar set 100%
-		SceneManager<global::LoadingSceneManager>.Instance.SetLoadingProgress(1f);
+		SceneManager<LoadingSceneManager>.Instance.SetLoadingProgress(1f);
 		
 		var loadedScene = SceneManager.GetSceneByName(sceneName);
 		

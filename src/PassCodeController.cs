@@ -47,7 +47,7 @@ public class PassCodeController : MonoBehaviour
 	[SerializeField]
 	GameObject four;
 
-	int correntNumber;
+	int correctNumber;
 
 	string prefsPassCode;
 
@@ -246,19 +246,19 @@ public class PassCodeController : MonoBehaviour
 	private void checkUnLock()
 	{
 		// Digits are joined and parsed, so leading zeros vanish: dials 0,1,2,3 give 123, and
-		// correntNumber must be given the same way.
+		// correctNumber must be given the same way.
 		var code = string.Format("{0}{1}{2}{3}", passCode.FirstNumber.Value, passCode.SecondNumber.Value, passCode.ThirdNumber.Value, passCode.FourthNumber.Value);
 		var passCodeNumber = int.Parse(code);
 		Debug.LogWarning(string.Format("passCodeNumber = {0}", passCodeNumber));
-		Debug.LogWarning(string.Format("correntNumber = {0}", correntNumber));
-		if (correntNumber == passCodeNumber)
+		Debug.LogWarning(string.Format("correctNumber = {0}", correctNumber));
+		if (correctNumber == passCodeNumber)
 		{
 			AudioController.Play("equipment_open");
 			// Unlocking is checked after every turn, so the lock opens as soon as the dials match.
 			PlayerPrefs.SetInt(prefsPassCode, 1);
-			hammer.enabled = itemImageType == 0;
-			screw.enabled = itemImageType == 1;
-			paper.enabled = itemImageType == 2;
+			hammer.enabled = itemImageType == (int)PassCodeImageType.HAMMER;
+			screw.enabled = itemImageType == (int)PassCodeImageType.SCREW;
+			paper.enabled = itemImageType == (int)PassCodeImageType.PAPER;
 
 			setActiveNumbers(false);
 
@@ -331,13 +331,13 @@ public class PassCodeController : MonoBehaviour
 		four.SetActive(isActive);
 	}
 
-	public void Init(string prefsPassCode, int correctNubmer, int itemImageType, int itemIndex)
+	public void Init(string prefsPassCode, int correctNumber, int itemImageType, int itemIndex)
 	{
 		// Set-up is put off one frame so that Start has created passCode before this touches it.
-		StartCoroutine(lateInit(prefsPassCode, correctNubmer, itemImageType, itemIndex));
+		StartCoroutine(lateInit(prefsPassCode, correctNumber, itemImageType, itemIndex));
 	}
 
-	IEnumerator lateInit(string prefsPassCode, int correctNubmer, int itemImageType, int itemIndex)
+	IEnumerator lateInit(string prefsPassCode, int correctNumber, int itemImageType, int itemIndex)
 	{
 		yield return null;
 		this.prefsPassCode = prefsPassCode;
@@ -349,7 +349,7 @@ public class PassCodeController : MonoBehaviour
 		passCode.ThirdNumber.Value = 0;
 		passCode.FourthNumber.Value = 0;
 
-		correntNumber = correctNubmer;
+		this.correctNumber = correctNumber;
 		this.itemIndex = itemIndex;
 		// Values other than 0, 1 or 2 leave the images as they were.
 		switch (prefsPassCodeNumber)
@@ -366,9 +366,9 @@ public class PassCodeController : MonoBehaviour
 				setActiveNumbers(false);
 				afterImage.enabled = true;
 				beforeImage.enabled = false;
-				hammer.enabled = itemImageType == 0;
-				screw.enabled = itemImageType == 1;
-				paper.enabled = itemImageType == 2;
+				hammer.enabled = itemImageType == (int)PassCodeImageType.HAMMER;
+				screw.enabled = itemImageType == (int)PassCodeImageType.SCREW;
+				paper.enabled = itemImageType == (int)PassCodeImageType.PAPER;
 				break;
 			case 2:
 				setActiveNumbers(false);

@@ -46,19 +46,19 @@ public class PeepPhoneManager : MonoBehaviour
     {
         // An entered digit (not 10) shows its check mark; 10 hides it.
         digitsPhoneNumber.FirstDigit.Subscribe(firstNumber => {
-            firstChceckDigit.enabled = (firstNumber == 10) ? false : true;
+            firstChceckDigit.enabled = firstNumber != 10;
         });
 
         digitsPhoneNumber.SecondDigit.Subscribe(secondNumber => {
-            secondCheckDigit.enabled = (secondNumber == 10) ? false : true;
+            secondCheckDigit.enabled = secondNumber != 10;
         });
 
         digitsPhoneNumber.ThirdDigit.Subscribe(thirdNumber => {
-            thirdCheckDigit.enabled = (thirdNumber == 10) ? false : true;
+            thirdCheckDigit.enabled = thirdNumber != 10;
         });
 
         digitsPhoneNumber.FourthDigit.Subscribe(fourthNumber => {
-            fourthCheckDigit.enabled = (fourthNumber == 10) ? false : true;
+            fourthCheckDigit.enabled = fourthNumber != 10;
         });
     }
 

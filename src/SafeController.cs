@@ -135,20 +135,20 @@ public class SafeController : MonoBehaviour
     {
         // Turns the recorded steps into two numbers and compares them with the expected ones, e.g.
         // right 3 then left 5 gives 01 → 1 and 35.
-        string charNumbers = string.Empty;
+        string leftOrRightDigits = string.Empty;
 
         for (int i = 0; i < leftOrRightList.Count; i++)
         {
-            charNumbers += leftOrRightList[i].ToString();
+            leftOrRightDigits += leftOrRightList[i].ToString();
         }
 
-        string charNumbersInt = string.Empty;
+        string numberDigits = string.Empty;
         for (int i = 0; i < numberList.Count; i++)
         {
-            charNumbersInt += numberList[i].ToString();
+            numberDigits += numberList[i].ToString();
         }
 
-        return correctNumber == int.Parse(charNumbersInt) && correctLeftOrRight == int.Parse(charNumbers);
+        return correctNumber == int.Parse(numberDigits) && correctLeftOrRight == int.Parse(leftOrRightDigits);
     }
 
     /// <summary>

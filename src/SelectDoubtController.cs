@@ -502,7 +502,7 @@ public class SelectDoubtController : MonoBehaviour
 	private IEnumerator lateDefeatAnimation(int defeatIndexNumber)
 	{
 		// 正解を当てた瞬間作動して、台詞が無くなるまで操作できないようにする
-		var shakeWhenPsy = shakeObjectList[defeatIndexNumber - 1];
+		var defeatShakeObject = shakeObjectList[defeatIndexNumber - 1];
 		// Input is blocked for the whole animation and afterwards, until OnEnable runs.
 		hasBlock = true;
 
@@ -520,9 +520,9 @@ public class SelectDoubtController : MonoBehaviour
 				yield return new WaitForSeconds(0.5f);
 
 				AudioController.Play("shake");
-				if (shakeWhenPsy.IsCorrectType())
+				if (defeatShakeObject.IsCorrectType())
 				{
-					shakeWhenPsy.SetShakeSettings(0.2f, 7.5f);
+					defeatShakeObject.SetShakeSettings(0.2f, 7.5f);
 				}
 
 				// 0.21s outlasts the 0.2s shake set just above.
@@ -548,9 +548,9 @@ public class SelectDoubtController : MonoBehaviour
 					.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
 				yield return new WaitForSeconds(0.5f);
 				AudioController.Play("shake");
-				if (shakeWhenPsy.IsCorrectType())
+				if (defeatShakeObject.IsCorrectType())
 				{
-					shakeWhenPsy.SetShakeSettings(0.2f, 7.5f);
+					defeatShakeObject.SetShakeSettings(0.2f, 7.5f);
 				}
 
 				yield return new WaitForSeconds(0.21f);
@@ -573,9 +573,9 @@ public class SelectDoubtController : MonoBehaviour
 					.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
 				yield return new WaitForSeconds(0.5f);
 				AudioController.Play("shake");
-				if (shakeWhenPsy.IsCorrectType())
+				if (defeatShakeObject.IsCorrectType())
 				{
-					shakeWhenPsy.SetShakeSettings(0.2f, 7.5f);
+					defeatShakeObject.SetShakeSettings(0.2f, 7.5f);
 				}
 
 				yield return new WaitForSeconds(0.21f);
@@ -598,9 +598,9 @@ public class SelectDoubtController : MonoBehaviour
 					.DOScale(new Vector3(1f, 1f, 1f), 0.5f);
 				yield return new WaitForSeconds(0.5f);
 				AudioController.Play("shake");
-				if (shakeWhenPsy.IsCorrectType())
+				if (defeatShakeObject.IsCorrectType())
 				{
-					shakeWhenPsy.SetShakeSettings(0.2f, 7.5f);
+					defeatShakeObject.SetShakeSettings(0.2f, 7.5f);
 				}
 
 				yield return new WaitForSeconds(0.21f);

@@ -11,7 +11,7 @@ using TMPro;
 public class SelectionController : MonoBehaviour
 {
     private string prefsName;
-    private string[] selectStateMents;
+    private string[] selectStatements;
     private bool hasDoubt;
 
     [SerializeField]
@@ -52,11 +52,11 @@ public class SelectionController : MonoBehaviour
         fourthParent.anchoredPosition = new Vector2(0.0f,-196.5f);
         // Splits on '_', not on commas. The text needs at least four parts or the indexing below
         // throws; parts after the fourth are ignored. E.g. "Yes_No_Maybe_Never".
-        selectStateMents = selectCommaSeparatedStatements.Split('_');
-        selectionFirstStatement.text = selectStateMents[0];
-        selectionSecondStatement.text = selectStateMents[1];
-        selectionThirdStatement.text = selectStateMents[2];
-        selectionFourthStatement.text = selectStateMents[3];
+        selectStatements = selectCommaSeparatedStatements.Split('_');
+        selectionFirstStatement.text = selectStatements[0];
+        selectionSecondStatement.text = selectStatements[1];
+        selectionThirdStatement.text = selectStatements[2];
+        selectionFourthStatement.text = selectStatements[3];
 
         // The panel starts 500 units left of its current x, then slides to local x 0 over one
         // second.

@@ -93,7 +93,7 @@ public class SettingWindow : MonoBehaviour
     private HintDto getHintText()
     {
         TextAsset csvFile = Resources.Load(string.Format("Csv/{0}/hint",TutorialManager.Instance.GetChapterNumber())) as TextAsset;
-        List<HintDto> HintList = parseHintCondition(csvFile);
+        List<HintDto> hintList = parseHintCondition(csvFile);
         string idListText = PlayerPrefs.GetString(string.Format("hint{0}",TutorialManager.Instance.GetChapterNumber()),string.Empty);
         string[] idListArray = idListText.Split(',');
         List<int> idList = new List<int>();
@@ -115,7 +115,7 @@ public class SettingWindow : MonoBehaviour
             hintNumber++;
         }
         // Throws when every row's id is already used.
-        return HintList[hintNumber - 1];
+        return hintList[hintNumber - 1];
     }
 
     public void OnClickAdMovie()

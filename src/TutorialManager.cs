@@ -817,9 +817,7 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public IEnumerator AfterChapter()
     {
-        // The outer string.Format receives an already formatted string with no placeholders, so it
-        // has no further effect.
-        engine.JumpScenario(string.Format(string.Format("scenario_{0}_after", chapterNumber)));
+        engine.JumpScenario(string.Format("scenario_{0}_after", chapterNumber));
         ui.CanTouchTopBar.Value = false;
         ui.HasRoomTitle.Value = false;
         ui.HasItem.Value = false;
@@ -873,7 +871,7 @@ public class TutorialManager : MonoBehaviour
         // 初回起動時のみ
         if (PlayerPrefs.GetInt(string.Format("{0}_{1}", GetChapterNumber(), "beforeInitialize")) != 1)
         {
-            engine.JumpScenario(string.Format(string.Format("scenario_{0}_before", chapterNumber)));
+            engine.JumpScenario(string.Format("scenario_{0}_before", chapterNumber));
 
             // Waits for the intro scenario to pause so the flag is only saved once the intro has
             // run to its stop point.
@@ -1278,7 +1276,6 @@ public class TutorialManager : MonoBehaviour
 
     /// <summary>
     /// The jump happens only while the scenario is paused, but the wait below always starts.
-    /// hasResetWindow is not read afterwards.
     /// </summary>
     public void CallScenerio(string label, bool isExpand = false)
     {
@@ -1287,11 +1284,9 @@ public class TutorialManager : MonoBehaviour
         {
             ui.CanTouchTopBar.Value = false;
         }
-        bool hasResetWindow = false;
         if (ui.IsShowWindowMessage.Value)
         {
             ui.IsShowWindowMessage.Value = false;
-            hasResetWindow = true;
         }
         if (IsPausingScenario())
         {
@@ -1402,11 +1397,11 @@ public class TutorialManager : MonoBehaviour
     public void ShakeWindow(float durationTime)
     {
         AudioController.Play("shake");
-        foreach (ShakeObjectController go in shakeObjectList)
+        foreach (ShakeObjectController shakeObject in shakeObjectList)
         {
-            if (go.IsCorrectType<ShakeObjectController>())
+            if (shakeObject.IsCorrectType<ShakeObjectController>())
             {
-                go.SetShakeSettings(durationTime, 7.5f);
+                shakeObject.SetShakeSettings(durationTime, 7.5f);
             }
         }
     }
